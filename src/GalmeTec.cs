@@ -13,8 +13,6 @@ using System.Xml;
 using Aspose.Words;
 using Aspose.Words.Tables;
 using ZBTools.BLL;
-using ZBTools.DBDAL;
-using ZBTools.Utility;
 
 #endregion
 

@@ -9,10 +9,6 @@ using CryptoKitDigitalSignLib;
 using DevExpress.XtraBars;
 using DevExpress.XtraBars.Ribbon;
 using DevExpress.XtraNavBar;
-using DevComponents.DotNetBar;
-using HtmlTool;
-using IWebPDFLib;
-using PDFDocLib;
 using XmlTools;
 using ZBTools.BLL;
 using ZBTools.Model;
@@ -20,9 +16,7 @@ using File = System.IO.File;
 using MessageBox = System.Windows.Forms.MessageBox;
 using SaveFileDialog = System.Windows.Forms.SaveFileDialog;
 using Timer = System.Windows.Forms.Timer;
-using MelriVo;
 using System.Diagnostics;
-using GalmeTecTools;
 using Word = Microsoft.Office.Interop.Word;
 using System.Threading;
 using Control = System.Windows.Forms.Control;
@@ -252,6 +246,7 @@ namespace ZBTools
                             }
                             return msg;
                         };
+                    frmProgress.Work = f => ImageToPdf(fInfo.FullName, strDst);
                     result = frmProgress.ShowDialog();
                     switch (result)
                     {
@@ -309,6 +304,7 @@ namespace ZBTools
                             }
                             return msg;
                         };
+                    frmProgress.Work = new MakePdfState { strDstWord = fInfo.FullName, strDstPdf = strDst, form = this }.Run;
                     result = frmProgress.ShowDialog();
                     switch (result)
                     {
@@ -456,6 +452,7 @@ namespace ZBTools
                 if (!(g_ArrBatPDF_PDF.Count > 0))
                     return;
                 ClearOnBatPDF_Flag();
+                g_bBatSwbPdf = isSwbPdf;
                 m_TimerPDF.Enabled = true;
             }
             catch (Exception e)
@@ -472,6 +469,7 @@ namespace ZBTools
                 UnMarkWordApp();
                 TopMost = false;
                 m_TimerPDF.Enabled = false;
+                if (g_bBatSwbPdf) { g_bBatSwbPdf = false; CombineSwbPdf(); }
                 WebMain.Navigate(WebMain.Url.ToString());
                 MessageBox.Show(this, @"PDF生成完毕", @"PDF生成完毕", MessageBoxButtons.OK,
                                 MessageBoxIcon.Information);
@@ -517,6 +515,7 @@ namespace ZBTools
                                 }
                                 return msg;
                             };
+                        frmProgress.Work = new MakePdfState { strDstWord = strDstWord, strDstPdf = strDstPdf, form = this }.Run;
                         var result = frmProgress.ShowDialog();
                         switch (result)
                         {
@@ -617,7 +616,7 @@ namespace ZBTools
                 var pdf = Path.Combine(currentProject.TempDir, @"BiaoShu1\" + arrBooksName[i] + ".pdf");
                 if (File.Exists(pdf))
                 {
-                    if (i == 0)
+                    if (!File.Exists(dstCombinePdf))
                     {
                         File.Copy(pdf, dstCombinePdf);
                         PDFHelper.AddPdfOutline(dstCombinePdf, arrBooksHead[i], 1);
@@ -742,6 +741,7 @@ namespace ZBTools
                         }
                         return msg;
                     };
+                frmProgress.Work = new MakePdfState { strDstWord = strDstWord, strDstPdf = strDstSavePdf, form = this }.Run;
                 var result = frmProgress.ShowDialog();
                 switch (result)
                 {

@@ -13,17 +13,13 @@ using System.Xml;
 using System.Security.Cryptography;
 using System.Diagnostics;
 using HtmlEngine;
-using ZBTools.DAL;
 using System.Text.RegularExpressions;
 using ICSharpCode.SharpZipLib.Zip;
-using ICSharpCode.SharpZipLib.Checksums;
 using System.Media;
-using ZBTools.DLL;
 using System.Xml.Xsl;
 using DevExpress.XtraBars.Ribbon;
 using DevExpress.XtraBars;
 using DevExpress.XtraNavBar;
-using MZBTools;
 
 namespace ZBTools
 {
@@ -51,7 +47,7 @@ namespace ZBTools
 
             // Every page in the project's file tree is checked against both the required and the
             // optional rules.
-            XmlNodeList webNodes = g_strXmlPrj.SelectNodes("yide/filetree/item");
+            XmlNodeList webNodes = g_strXmlPrj.SelectNodes("lantenia/filetree/item");
             foreach (XmlNode webNode in webNodes)
             {
                 // Tree items without a name or url attribute are passed over, not treated as
@@ -121,7 +117,7 @@ namespace ZBTools
         private ArrayList GetSkipValidate(ref ArrayList arrXmlName, ref ArrayList arrXmlValue)
         {
             ArrayList alSkip = new ArrayList();
-            XmlNodeList ctrlNodes = g_strXmlPrj.SelectNodes("yide/skipvalidate/item");
+            XmlNodeList ctrlNodes = g_strXmlPrj.SelectNodes("lantenia/skipvalidate/item");
 
             // Returns an empty list when the project defines no skip rules.
             if (ctrlNodes.Count <= 0) return alSkip;

@@ -10,21 +10,18 @@ using System.Windows.Forms;
 using ICSharpCode.SharpZipLib.Zip;
 using ZBTools.BLL;
 using DevExpress.XtraEditors;
-using DevExpress.XtraTab;
 using DevExpress.XtraBars.Ribbon;
 using DevExpress.XtraBars;
 using DevExpress.XtraNavBar;
 using DevExpress.Skins;
 using DevExpress.LookAndFeel;
 using BurnCD;
-using ZBTools.Controls;
 using System.Collections;
 using Microsoft.Win32;
 using System.Reflection;
 using XmlTools;
 using System.Security.Cryptography.X509Certificates;
 using System.Xml;
-using ZBTools.Utility;
 using ZBTools.Model;
 
 namespace ZBTools
@@ -70,7 +67,7 @@ namespace ZBTools
         /// <summary>
         /// 定义ZBBaseInfo.XML，根据该XML可以动态加载Web内容
         /// </summary>
-        private XmlDocument g_strXmlPrj = new XmlDocument();
+        internal XmlDocument g_strXmlPrj = new XmlDocument();
 
         /// <summary>
         /// 当前工程信息
@@ -131,7 +128,7 @@ namespace ZBTools
         /// <summary>
         /// 进度条窗口
         /// </summary>
-        FrmProgressBar frmProgress = null;
+        internal FrmProgressBar frmProgress = null;
         /// <summary>
         /// 进度条窗体执行结果
         /// </summary>
@@ -229,8 +226,8 @@ namespace ZBTools
                 strPath = currentProject.ProjectPath;
             }
 
-            // The result is computed and then not used in this method.
             bool bIsLHT = IsLianhetiTB();
+            tbBll.BindTBFileTree(tvwTBFile, strPath, bIsLHT, GetDisplayValue("投标报价表类型"), navBarGroupTBFile, currentProject);
         }
 
         private void tvwTBFile_AfterExpand(object sender, TreeViewEventArgs e)
@@ -711,11 +708,11 @@ namespace ZBTools
                 // 防止线程已经启动了，又结束线程访问Form控件，报“线程间操作无效: 从不是创建控件的线程访问它”这个错误
                 // 使用委托实现跨线程操作UI
 
-                frmProgress.Progress = new FrmProgressBar.ProgressCallback((progressBar, label) =>
+                frmProgress.Callback = new FrmProgressBar.ProgressCallback((progressBar, label) =>
                 {
                     // Starter replaces arrName, arrValue and g_strXmlPrj, and receives oldValues
                     // by ref.
-                    Starter starter = new Starter(this, arrName2, out arrName, out arrValue, ref oldValues, out g_strXmlPrj);
+                    Starter starter = new Starter(this, new ArrayList(names), out arrName, out arrValue, ref oldValues, out g_strXmlPrj);
                     starter.functionEvent += (message, bFlag) =>
                     {
                         //线程执行过程中出现错误，弹出错误提示后直接关闭线程停止执行

@@ -1054,6 +1054,7 @@ namespace ZBTools.BLL
         /// <returns></returns>
         private bool generateTBXML(ArrayList arrName, ArrayList arrValue, ProjectModel model, long handle, string[] jldgFiles)
         {
+            GenTbPdf(model);
             System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
             System.Xml.XmlDeclaration dec = doc.CreateXmlDeclaration("1.0", "UTF-8", null);
             doc.AppendChild(dec);
@@ -1781,6 +1782,7 @@ namespace ZBTools.BLL
             CryptoKitLib.CryptoAgentClass m_CryptoAgent_SC = new CryptoKitLib.CryptoAgentClass();
             try
             {
+                result = m_CryptoAgent_SC.EnvelopeEncryptFile(filePath, publicFileName);
             }
             catch (System.ComponentModel.Win32Exception)
             {
