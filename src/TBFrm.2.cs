@@ -350,7 +350,7 @@ namespace ZBTools
         private bool HasNewWordApp()
         {
             var nCount = 0;
-            var arrProcess = Process.GetProcesses();
+            var arrProcess = Process.GetProcessesByName("WINWORD");
             foreach (var process in arrProcess)
             {
                 if (0 == string.Compare(process.ProcessName, "WINWORD", true))
@@ -366,7 +366,7 @@ namespace ZBTools
 
         private void KillNewWordApp()
         {
-            var arrProcess = Process.GetProcesses();
+            var arrProcess = Process.GetProcessesByName("WINWORD");
             foreach (var process in arrProcess)
             {
                 if (0 == string.Compare(process.ProcessName, "WINWORD", true))
@@ -470,7 +470,7 @@ namespace ZBTools
                 TopMost = false;
                 m_TimerPDF.Enabled = false;
                 if (g_bBatSwbPdf) { g_bBatSwbPdf = false; CombineSwbPdf(); }
-                WebMain.Navigate(WebMain.Url.ToString());
+                if (WebMain.Url != null) WebMain.Navigate(WebMain.Url.ToString());
                 MessageBox.Show(this, @"PDF生成完毕", @"PDF生成完毕", MessageBoxButtons.OK,
                                 MessageBoxIcon.Information);
             }

@@ -522,19 +522,19 @@ namespace ZBTools
         {
             // A new Bitmap is created from a file under the web root on every hover, leave and
             // click. A missing file throws here.
-            Bitmap img = new Bitmap(g_strWebRoot + "\\images\\appicon2.png");
+            Bitmap img = new Bitmap(File.OpenRead(g_strWebRoot + "\\images\\appicon2.png"));
             pmAppMain.Ribbon.ApplicationIcon = img;
         }
 
         private void ribbonControl1_MouseLeave(object sender, System.EventArgs e)
         {
-            Bitmap img = new Bitmap(g_strWebRoot + "\\images\\appicon1.png");
+            Bitmap img = new Bitmap(File.OpenRead(g_strWebRoot + "\\images\\appicon1.png"));
             pmAppMain.Ribbon.ApplicationIcon = img;
         }
 
         private void ribbonControl1_ApplicationButtonClick(object sender, System.EventArgs e)
         {
-            Bitmap img = new Bitmap(g_strWebRoot + "\\images\\appicon3.png");
+            Bitmap img = new Bitmap(File.OpenRead(g_strWebRoot + "\\images\\appicon3.png"));
             pmAppMain.Ribbon.ApplicationIcon = img;
         }
 
@@ -738,7 +738,7 @@ namespace ZBTools
                     case DialogResult.OK:
                         MessageBox.Show("已成功获取数字证书中的内容！");
                         // The current page is reloaded so that it reads the newly fetched data.
-                        WebMain.Navigate(this.WebMain.Url.ToString());//新开线程获取数据成功后、刷新页面
+                        if (WebMain.Url != null) WebMain.Navigate(this.WebMain.Url.ToString());//新开线程获取数据成功后、刷新页面
                         break;
                     case DialogResult.Cancel:
                         MessageBox.Show("获取数字证书异常，因为:\n\n" + frmProgress.Exception);

@@ -152,6 +152,16 @@ public sealed class Env : IDisposable
     }
 }
 
+/// <summary>All tests run in one collection; at its end the shared folder goes.</summary>
+[CollectionDefinition("ZBTools")]
+public sealed class Cleanup : ICollectionFixture<Cleanup>, IDisposable
+{
+    public void Dispose()
+    {
+        try { Directory.Delete(Shared.Dir, true); } catch (Exception) { }
+    }
+}
+
 /// <summary>What all tests share: the software CA key, the tenderer's key pair, the credit service.</summary>
 public static class Shared
 {
@@ -200,35 +210,72 @@ public static class Shared
         l.Stop();
         server = new CreditServer(port, CreditDataDir);
         server.Start();
-        // With -noappdomain the settings are the runner's (xunit.console.exe.config).
+        // With -noappdomain the program's settings file is the runner's (xunit.console.exe.config).
         ConfigAppSettings.SetValue("QyServiceUrl", $"http://127.0.0.1:{port}/qy/");
     }
 }
 
-/// <summary>Runs a test body on its own UI (STA) thread, as the program's Main does, with a time limit.</summary>
+/// <summary>
+/// Runs test bodies on one UI (STA) thread with a message loop, as the program's Main does, with a time limit.
+/// One thread for all: Mono's WinForms keeps its synchronization context on the first UI thread.
+/// </summary>
 public static class Ui
 {
-    public static void Run(Action body, int seconds = 120)
+    static Control host;
+
+    static void Start()
     {
-        Exception error = null;
+        var ready = new ManualResetEvent(false);
         var t = new Thread(() =>
         {
-            try { body(); }
-            catch (Exception e) { error = e; }
+            host = new Control();
+            host.CreateControl();
+            ready.Set();
+            Application.Run();
         }) { IsBackground = true };
         t.SetApartmentState(ApartmentState.STA);
         t.Start();
-        if (!t.Join(seconds * 1000)) throw new TimeoutException("test body still running after " + seconds + " s (a dialog left open?)");
+        ready.WaitOne();
+    }
+
+    static string blocked;
+
+    public static void Run(Action body, int seconds = 120)
+    {
+        if (host == null) Start();
+        if (blocked != null) throw new InvalidOperationException("the UI thread is still held by an earlier test: " + blocked);
+        Exception error = null;
+        var done = new ManualResetEvent(false);
+        host.BeginInvoke(new MethodInvoker(() =>
+        {
+            try { body(); }
+            catch (Exception e) { error = e; }
+            finally { done.Set(); }
+        }));
+        if (!done.WaitOne(seconds * 1000))
+        {
+            string forms = "";
+            try { forms = string.Join(", ", new ArrayList(Application.OpenForms).Cast<Form>().Select(f => f.GetType().Name + " '" + f.Text + "'")); }
+            catch (Exception) { }
+            // Close what it waits on, so the next tests get the thread back.
+            host.BeginInvoke(new MethodInvoker(() =>
+            {
+                foreach (Form f in new ArrayList(Application.OpenForms))
+                    if (!(f is TBFrm)) f.Close();
+            }));
+            if (!done.WaitOne(15000)) blocked = forms;
+            throw new TimeoutException("test body still running after " + seconds + " s; open forms: " + forms);
+        }
         if (error != null) throw new Exception(error.GetType().Name + ": " + error.Message, error);
     }
 
     /// <summary>Pumps messages until <paramref name="done"/> holds.</summary>
-    public static void WaitFor(Func<bool> done, int seconds = 60)
+    public static void WaitFor(Func<bool> done, int seconds = 60, Func<string> why = null)
     {
         var end = DateTime.Now.AddSeconds(seconds);
         while (!done())
         {
-            if (DateTime.Now > end) throw new TimeoutException("condition not met in " + seconds + " s");
+            if (DateTime.Now > end) throw new TimeoutException("condition not met in " + seconds + " s " + why?.Invoke());
             Application.DoEvents();
             Thread.Sleep(20);
         }
@@ -311,6 +358,9 @@ public sealed class Dialogs : IDisposable
         foreach (Control k in c.Controls)
         {
             if (k is Label || k is TextBoxBase) yield return k.Text;
+            if (k is ListView lv)
+                foreach (ListViewItem i in lv.Items)
+                    foreach (ListViewItem.ListViewSubItem sub in i.SubItems) yield return sub.Text;
             foreach (var t in Texts(k)) yield return t;
         }
     }

@@ -14,6 +14,7 @@ using ZBTools;
 using ZBTools.BLL;
 
 /// <summary>One test a user job (design.md §6), started where the user starts it.</summary>
+[Collection("ZBTools")]
 public class JobTests
 {
     static string Stored(string ymtf, string name) =>
@@ -230,7 +231,7 @@ public class JobTests
         using (var b = new Bid(env, project: false))
         {
             b.Click("btnGetCA_ItemClick");
-            Ui.WaitFor(() => b.Dlg.Saw("[FrmCA]"), 10);
+            Ui.WaitFor(() => b.Dlg.Saw("[FrmCA]"), 10, () => b.Dlg.All);
             Assert.True(b.Dlg.Saw(env.LockNo) || b.Dlg.Saw("某监理公司"), b.Dlg.All);
         }
     });
@@ -421,13 +422,16 @@ public class JobTests
     });
 
     [Fact]
-    public void Sign_and_preview_goes_to_the_error_page_while_pages_are_unfilled() => Ui.Run(() =>
+    public void Sign_and_preview_goes_to_the_error_page_while_pages_are_unfilled_and_preview_to_the_pdf_page() => Ui.Run(() =>
     {
         using (var env = new Env())
         using (var b = new Bid(env))
         {
             b.Call("navBarSignTBFile_LinkClicked", null, null);
             Assert.EndsWith("/error.html?isValidPDF=False", b.Nav.Last());
+            // onshowmakepdf: the preview without the checks.
+            b.Call("GenTBFile", false);
+            Assert.EndsWith("/pdf.html", b.Nav.Last());
         }
     });
 
@@ -498,6 +502,9 @@ public class JobTests
             Assert.True(File.Exists(pdf), b.Dlg.All);
             Assert.StartsWith("%PDF", System.Text.Encoding.ASCII.GetString(File.ReadAllBytes(pdf), 0, 4));
             Assert.Contains("地铁一号线监理", Env.DocxText(b.Temp("TBFile", "投标函及投标函附录.doc")));
+            // A document with no template is copied from its blank PDF.
+            b.Call("OnMakePDF", "服务承诺.pdf");
+            Assert.Equal(File.ReadAllBytes(FileBLL.GetTBDstUrlPath(@"pdf_Empty\服务承诺.pdf")), File.ReadAllBytes(b.Temp("BiaoShu1", "服务承诺.pdf")));
         }
     }, 180);
 
@@ -511,7 +518,7 @@ public class JobTests
             var items = b.Xml.SelectNodes("lantenia/filetree/item[@xpdf!='']").Cast<XmlElement>().ToList();
             foreach (var e in items.Skip(2)) e.RemoveAttribute("pdf");
             b.Call("OnBatPDF");
-            Ui.WaitFor(() => b.Dlg.Saw("PDF生成完毕"), 240);
+            Ui.WaitFor(() => b.Dlg.Saw("PDF生成完毕"), 240, () => b.Dlg.All);
 
             foreach (var e in items.Take(2))
                 Assert.True(File.Exists(b.Temp(e.GetAttribute("pdf").Split('\\'))), e.GetAttribute("pdf") + "\n" + b.Dlg.All);
@@ -720,7 +727,7 @@ public class JobTests
         using (var b = new Bid(env))
         {
             b.Call("m_Timer_Remind_Tick", null, EventArgs.Empty);
-            Ui.WaitFor(() => b.Dlg.Saw("[FrmRemind]"), 10);
+            Ui.WaitFor(() => b.Dlg.Saw("[FrmRemind]"), 10, () => b.Dlg.All);
             Assert.True(b.Dlg.Saw("请及时保存投标项目"), b.Dlg.All);
             Assert.True(Priv.Get<Timer>(b.Frm, "m_Timer_Remind").Enabled);
         }

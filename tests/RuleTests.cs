@@ -13,6 +13,7 @@ using ZBTools.BLL;
 using ZBTools.Model;
 
 /// <summary>The rules and error paths the jobs rest on.</summary>
+[Collection("ZBTools")]
 public class RuleTests
 {
     [Theory]
@@ -46,7 +47,7 @@ public class RuleTests
             b.Dlg.Files.Enqueue(answer);
             b.Click("bDayi_ItemClick");
 
-            Assert.True(b.Dlg.Saw("该答疑文件的标段编号与招标文件中的标段编号不同！\r\n加载答疑文件失败，重新导入答疑文件！"), b.Dlg.All);
+            Assert.True(b.Dlg.Saw("该答疑文件的标段编号与招标文件中的标段编号不同！" + Environment.NewLine + "加载答疑文件失败，重新导入答疑文件！"), b.Dlg.All);
             Assert.False(File.Exists(b.Temp("ZBFile", Path.GetFileName(answer))));
             Assert.Equal("ZB-GUID-1", b.Value("招标Guid"));
             Assert.Equal("200000", b.Value("最高投标限价"));
@@ -227,7 +228,7 @@ public class RuleTests
                 zip = dec.TransformFinalBlock(enc, 0, enc.Length);
 
             Assert.Equal(File.ReadAllBytes(env.P("投标项目.nJDTF")), zip);
-            Assert.Equal(File.ReadAllBytes(b.Temp("BiaoShu1", "技术建议书.pdf")), Env.Unzip(zip)["BiaoShu/技术建议书.pdf"]);
+            Assert.Equal(File.ReadAllBytes(b.Temp("BiaoShu1", "技术建议书.pdf")), Env.Unzip(zip)["BiaoShu/技术标文件.pdf"]);
             using (var sha1 = SHA1.Create())
                 Assert.Equal(BitConverter.ToString(sha1.ComputeHash(enc)).Replace("-", ""), jdtf.DocumentElement["Ehash"].InnerText);
         }

@@ -55,7 +55,6 @@ namespace ZBTools
             InitializeComponent();
             m_background.WorkerSupportsCancellation = true;
             m_background.DoWork += background_DoWork;
-            m_background.RunWorkerCompleted += background_RunWorkerCompleted;
         }
 
         /// <summary>
@@ -234,25 +233,33 @@ namespace ZBTools
 
         private void background_DoWork(object sender, DoWorkEventArgs e)
         {
-            Action<FrmProgressBar> work = Work;
-            if (work != null) work(this);
-        }
-
-        private void background_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
-        {
-            // 已经关闭的对话框不再处理
-            if (m_closed || IsDisposed || !Visible || DialogResult != DialogResult.None) return;
-            if (e.Error != null)
+            System.Exception error = null;
+            try
             {
-                m_exception = e.Error.Message;
-                string msg = AskMessage(-2, 0, 0);
-                if (msg != "") lblInfo.Text = msg;
-                DialogResult = DialogResult.Cancel;
+                Action<FrmProgressBar> work = Work;
+                if (work != null) work(this);
             }
-            else
+            catch (System.Exception ex)
             {
-                DialogResult = DialogResult.OK;
+                error = ex;
             }
+            // 在对话框自己的界面线程上结束对话框
+            OnUI(() =>
+            {
+                // 已经关闭的对话框不再处理
+                if (m_closed || !Visible || DialogResult != DialogResult.None) return;
+                if (error != null)
+                {
+                    m_exception = error.Message;
+                    string msg = AskMessage(-2, 0, 0);
+                    if (msg != "") lblInfo.Text = msg;
+                    DialogResult = DialogResult.Cancel;
+                }
+                else
+                {
+                    DialogResult = DialogResult.OK;
+                }
+            });
         }
 
         private void btnStop_Click(object sender, EventArgs e)

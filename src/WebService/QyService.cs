@@ -17,7 +17,7 @@ namespace ZBTools.WebService
         public static string GetQyXML()
         {
             string lockNo = UsbKeyBLL.GetSelCertOperNo(CommonBLL.KeyType.CA锁);
-            string url = ConfigurationManager.AppSettings["QyServiceUrl"];
+            string url = ConfigAppSettings.GetValue("QyServiceUrl");
             if (string.IsNullOrEmpty(lockNo) || string.IsNullOrEmpty(url)) return "";
             try
             {

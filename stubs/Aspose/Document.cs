@@ -154,7 +154,7 @@ namespace Aspose.Words
         }
 
         /// <summary>
-        /// 复制元素，并把其中的关系编号、样式换成目标文档中的
+        /// 复制元素：引用的部件（图片等）和目标文档没有的样式一并复制过去，关系编号换成目标文档中的
         /// </summary>
         internal OpenXmlElement Import(OpenXmlElement src, bool deep)
         {
