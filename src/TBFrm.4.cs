@@ -93,7 +93,7 @@ namespace ZBTools
         }
 
         /// <summary>
-        /// 补齐工程Guid、工程创建时间，并保存工程文件（连同补齐的guid、createtime）
+        /// 补齐工程Guid、工程创建时间
         /// </summary>
         private void FixDisplayNameValue()
         {
@@ -102,8 +102,6 @@ namespace ZBTools
                 SetValueByDisplayName("工程Guid", currentProject.strGuid);
             if (GetDisplayValue("工程创建时间") == "" && currentProject.CreateTime > DateTime.MinValue)
                 SetValueByDisplayName("工程创建时间", currentProject.CreateTime.ToString("yyyy-MM-dd HH:mm:ss"));
-            if (!string.IsNullOrEmpty(currentProject.ProjectPath))
-                g_strXmlPrj.Save(currentProject.ProjectPath);
         }
         #endregion
 

@@ -109,7 +109,7 @@ public class JobTests
             Assert.Same(tree.Nodes[0], tree.SelectedNode);
             Assert.EndsWith("/" + tree.Nodes[0].Nodes[0].Tag, b.Nav.Last());
             Assert.Contains(b.Ymtf, b.Frm.Text);
-            Assert.NotEqual("", Load(b.Ymtf).DocumentElement.GetAttribute("guid"));
+            Assert.NotEqual("", b.Value("工程Guid"));
         }
     });
 
