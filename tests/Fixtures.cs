@@ -302,6 +302,7 @@ public sealed class Dialogs : IDisposable
     {
         timer.Tick += (s, e) =>
         {
+            seen.RemoveWhere(x => !x.Visible);   // a dialog shown again (the form's own folder dialog) is handled again
             foreach (Form f in new ArrayList(Application.OpenForms))
             {
                 if (f is TBFrm || f is FrmProgressBar || f.InvokeRequired || !f.Visible || f.IsDisposed || !seen.Add(f)) continue;

@@ -650,6 +650,13 @@ public class JobTests
 
             Assert.True(b.Dlg.Saw("导出投标PDF文件成功！"), b.Dlg.All);
             Assert.Equal(new[] { "技术建议书.pdf" }, Directory.GetFiles(dir).Select(Path.GetFileName));
+
+            // Export all: the bid's PDFs into the named subfolder, which is then opened (no desktop opener here).
+            Pdf(b.Temp("BiaoShu", "投标函.pdf"));
+            string all = Directory.CreateDirectory(env.P("all")).FullName;
+            b.Dlg.Files.Enqueue(all);
+            Record.Exception(() => b.Call("ExportAllTBPDF", "投标文件PDF"));
+            Assert.True(File.Exists(Path.Combine(all, "投标文件PDF", "投标函.pdf")));
         }
     });
 

@@ -129,9 +129,9 @@ namespace ZBTools
                 MessageBox.Show(this, "请选择招标文件！", "新建投标项目", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return;
             }
-            if (name == "" || name.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0)
+            if (name == "")
             {
-                MessageBox.Show(this, "请输入有效的项目名称！", "新建投标项目", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                MessageBox.Show(this, "请输入项目名称！", "新建投标项目", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return;
             }
             if (dir == "" || !Directory.Exists(dir))
@@ -140,11 +140,6 @@ namespace ZBTools
                 return;
             }
             string tbFile = Path.Combine(dir, name + ".YMTF");
-            if (File.Exists(tbFile) &&
-                MessageBox.Show(this, "该投标项目文件已存在，是否覆盖？", "新建投标项目", MessageBoxButtons.OKCancel, MessageBoxIcon.Question) != DialogResult.OK)
-            {
-                return;
-            }
 
             Cursor = Cursors.WaitCursor;
             g_FrmTB.AddNewTBProject(zbFile, tbFile);
