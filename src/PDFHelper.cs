@@ -58,20 +58,13 @@ namespace ZBTools
         }
 
         /// <summary>
-        /// 将源PDF追加到目标PDF之后，并在追加的第一页加书签（标题为空时不加）；目标不存在时复制源文件
+        /// 将源PDF追加到已有的目标PDF之后，并在追加的第一页加书签（标题为空时不加）
         /// </summary>
         /// <param name="dstPdf">目标PDF</param>
         /// <param name="srcPdf">源PDF</param>
         /// <param name="outlineTitle">书签标题</param>
         public static void CombinePDF(string dstPdf, string srcPdf, string outlineTitle)
         {
-            if (!File.Exists(dstPdf))
-            {
-                File.Copy(srcPdf, dstPdf);
-                if (!string.IsNullOrEmpty(outlineTitle))
-                    AddPdfOutline(dstPdf, outlineTitle, 1);
-                return;
-            }
             using (PdfDocument dst = Open(dstPdf))
             using (PdfDocument src = PdfReader.Open(new MemoryStream(File.ReadAllBytes(srcPdf)), PdfDocumentOpenMode.Import))
             {

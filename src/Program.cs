@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Windows.Forms;
 
 namespace ZBTools
@@ -17,7 +16,7 @@ namespace ZBTools
         {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
-            Application.Run(args.Length > 0 && File.Exists(args[0]) ? new TBFrm(args[0]) : new TBFrm());
+            Application.Run(args.Length > 0 ? new TBFrm(args[0]) : new TBFrm());
         }
     }
 }

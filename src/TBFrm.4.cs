@@ -97,7 +97,6 @@ namespace ZBTools
         /// </summary>
         private void FixDisplayNameValue()
         {
-            if (g_strXmlPrj.DocumentElement == null) return;
             if (GetDisplayValue("工程Guid") == "" && !string.IsNullOrEmpty(currentProject.strGuid))
                 SetValueByDisplayName("工程Guid", currentProject.strGuid);
             if (GetDisplayValue("工程创建时间") == "" && currentProject.CreateTime > DateTime.MinValue)
@@ -305,22 +304,13 @@ namespace ZBTools
         {
             HtmlDocument doc = WebMain.Document;
             if (doc == null || g_strXmlPrj.DocumentElement == null) return;
-            if (Array.IndexOf(new string[] { "start.html", "pdf.html", "up.html", "error.html" }, GetPageName()) >= 0) return;
             foreach (string tag in new string[] { "input", "select", "textarea" })
             {
                 foreach (HtmlElement el in doc.GetElementsByTagName(tag))
                 {
                     string name = el.GetAttribute("name");
-                    string type = el.GetAttribute("type").ToLower();
-                    if (string.IsNullOrEmpty(name) || name.StartsWith("ACAD_") || type == "button" || type == "submit" || type == "reset")
-                        continue;
-                    if (type == "radio" || type == "checkbox")
-                    {
-                        bool bChecked = string.Equals(el.GetAttribute("checked"), "true", StringComparison.OrdinalIgnoreCase);
-                        if (bChecked || type == "checkbox") SetValueByDisplayName(name, bChecked ? el.GetAttribute("value") : "");
-                        continue;
-                    }
-                    SetValueByDisplayName(name, el.GetAttribute("value"));
+                    if (name != "" && !name.StartsWith("ACAD_"))
+                        SetValueByDisplayName(name, el.GetAttribute("value"));
                 }
             }
         }
@@ -379,15 +369,14 @@ namespace ZBTools
                 string file = pdf.Substring(pdf.LastIndexOf('\\') + 1);
                 if (nodeText != "" && nodeText != name && nodeText != Path.GetFileNameWithoutExtension(file)) continue;
                 string path = Path.Combine(currentProject.TempDir, pdf);
-                bool exists = File.Exists(path);
                 int count = 0;
-                if (exists) tbBll.IsSignPDF(path, axPDF, ref count);
+                tbBll.IsSignPDF(path, axPDF, ref count);
                 rows.Add(new
                 {
                     name,
                     pdf,
                     file,
-                    exists,
+                    exists = File.Exists(path),
                     signed = count > 0 || IsPackFileSign(path),
                     signcount = count,
                     signpdf = XmlHelper.GetAttributeInnerTxt(node, "signpdf") == "1" ? "1" : "",

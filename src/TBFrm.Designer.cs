@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using System.IO;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
@@ -509,7 +508,7 @@ namespace ZBTools
         /// </summary>
         private void ExHtml()
         {
-            g_strWebRoot = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "wwwroot\\jl\\tb");
+            g_strWebRoot = FileBLL.GetTBDstDir();
 
             bool bEnable;
             if (!bool.TryParse(ConfigAppSettings.GetValue("EnableTBSaveRemind"), out bEnable))

@@ -42,19 +42,19 @@ public sealed class Env : IDisposable
     }
 
     /// <summary>A tender file (.JDZF, design.md §1.2); <paramref name="drop"/> names a required element to leave out.</summary>
-    public string TenderFile(string drop = null, string biaoDuanNo = "BD-1", string name = "tender")
+    public string TenderFile(string drop = null)
     {
         var pbzb = Pbzb("200000", "0", "1，7", "<ZBFile FileName=\"招标文件\" FileLx=\"1\" TenderLx=\"1\" TenderName=\"zb.pdf\"/>");
         string content = Convert.ToBase64String(Zip(("PBZB.xml", Encoding.UTF8.GetBytes(pbzb)), ("zb.pdf", Pdf(1))));
         var fields = new List<(string, string)> {
             ("ZBGuid", "ZB-GUID-1"), ("UserIdentifier", "U1"), ("ZBRPublicKey", "K1"),
             ("ZBREncryptPublicKey", Shared.TendererCertBase64), ("ZBFileDigitalSignal", "S1"),
-            ("BiaoDuanNo", biaoDuanNo), ("BiaoDuanName", "一标段"), ("CreateData", "2024-01-01T00:00:00") };
+            ("BiaoDuanNo", "BD-1"), ("BiaoDuanName", "一标段"), ("CreateData", "2024-01-01T00:00:00") };
         var sb = new StringBuilder("<?xml version=\"1.0\" encoding=\"utf-8\"?><ZBFile>");
         foreach (var (k, v) in fields)
             if (k != drop) sb.AppendFormat("<{0}>{1}</{0}>", k, v);
         sb.AppendFormat("<ZBFileContent>{0}</ZBFileContent></ZBFile>", content);
-        string path = P(name + ".JDZF");
+        string path = P("tender.JDZF");
         File.WriteAllText(path, sb.ToString());
         return path;
     }
@@ -85,10 +85,10 @@ public sealed class Env : IDisposable
         "<ZBFileTender>" + files + "</ZBFileTender></BiaoShu></XiangMuInfo>";
 
     /// <summary>The lock's enterprise data (design.md §4 "Source"), served by the credit service for this key.</summary>
-    public void EnterpriseData(string address = "南京市中山路1号")
+    public void EnterpriseData()
     {
         string xml = "<?xml version=\"1.0\" encoding=\"utf-8\"?><root><NewDataSet>" +
-            "<QYInfoList><DanWeiName>某监理公司</DanWeiName><Address>" + address + "</Address><FaRen>张三</FaRen><BaoZhengJinBank>工商银行</BaoZhengJinBank>" +
+            "<QYInfoList><DanWeiName>某监理公司</DanWeiName><Address>南京市中山路1号</Address><FaRen>张三</FaRen><BaoZhengJinBank>工商银行</BaoZhengJinBank>" +
             "<BaoZhengJinCount>6222000011112222</BaoZhengJinCount><DanWeiGuid>DW-GUID-1</DanWeiGuid></QYInfoList>" +
             "<QyZiZhiList><RowGuid>ZZ-1</RowGuid><ZiZhiCode>A01</ZiZhiCode><ZiZhiName>工程监理综合资质</ZiZhiName></QyZiZhiList>" +
             "<QyYejiList><RowGuid>YJ-1</RowGuid><BiaoDuanName>二号线监理</BiaoDuanName><PName>李四</PName></QyYejiList>" +
@@ -166,7 +166,7 @@ public sealed class Cleanup : ICollectionFixture<Cleanup>, IDisposable
 public static class Shared
 {
     public static readonly string Dir = Path.Combine(Path.GetTempPath(), "zbt-shared-" + Process.GetCurrentProcess().Id);
-    public static readonly string CaPfx, TendererPfx, CreditDataDir = Path.Combine(Dir, "qy");
+    public static readonly string CaPfx, CreditDataDir = Path.Combine(Dir, "qy");
     public static readonly X509Certificate2 Ca, Tenderer;
     public static string TendererCertBase64 => Convert.ToBase64String(Tenderer.RawData);
     static CreditServer server;
@@ -175,9 +175,8 @@ public static class Shared
     {
         Directory.CreateDirectory(CreditDataDir);
         CaPfx = MakePfx("ca", "/CN=某监理公司/O=某监理公司");
-        TendererPfx = MakePfx("tenderer", "/CN=某地铁公司");
         Ca = new X509Certificate2(CaPfx, "", X509KeyStorageFlags.Exportable);
-        Tenderer = new X509Certificate2(TendererPfx, "", X509KeyStorageFlags.Exportable);
+        Tenderer = new X509Certificate2(MakePfx("tenderer", "/CN=某地铁公司"), "", X509KeyStorageFlags.Exportable);
     }
 
     static string MakePfx(string name, string subject)
@@ -399,13 +398,6 @@ public static class Priv
 
     public static T Get<T>(object o, string name) => (T)Get(o, name);
 
-    public static void Set(object o, string name, object value)
-    {
-        var f = Field(o.GetType(), name);
-        if (f == null) throw new MissingMemberException(o.GetType().Name, name);
-        f.SetValue(o, value);
-    }
-
     /// <summary>Makes an object through its non-public constructor (the stand-ins' event arguments).</summary>
     public static T New<T>(params object[] args) =>
         (T)Activator.CreateInstance(typeof(T), All, null, args, null);
@@ -451,7 +443,6 @@ public sealed class NavLog : RealProxy
 /// <summary>The main window with a bid project made from <see cref="Env.TenderFile"/>, its dialogs closed by <see cref="Dlg"/>.</summary>
 public sealed class Bid : IDisposable
 {
-    public readonly Env Env;
     public readonly TBFrm Frm;
     public readonly Dialogs Dlg = new Dialogs();
     public readonly List<string> Nav;
@@ -459,7 +450,6 @@ public sealed class Bid : IDisposable
 
     public Bid(Env env, bool project = true, string arg = null)
     {
-        Env = env;
         Frm = arg == null ? new TBFrm() : new TBFrm(arg);
         Nav = NavLog.Attach(Priv.Get<WebBrowser>(Frm, "WebMain"));
         Frm.Show();
@@ -474,18 +464,13 @@ public sealed class Bid : IDisposable
     public ZBTools.Model.ProjectModel Project => Priv.Get<ZBTools.Model.ProjectModel>(Frm, "currentProject");
     public string Temp(params string[] parts) => Path.Combine(new[] { Project.TempDir }.Concat(parts).ToArray());
 
-    /// <summary>The display values, as the form hands them to pages.</summary>
-    public Dictionary<string, string> Values
+    /// <summary>A display value, as the form hands it to pages (the first of the name; null when absent).</summary>
+    public string Value(string name)
     {
-        get
-        {
-            ArrayList names = new ArrayList(), values = new ArrayList();
-            var args = new object[] { Priv.Call(Frm, "SerialValueFromXml"), names, values };
-            typeof(TBFrm).GetMethod("SplitSeralValue", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Frm, args);
-            var d = new Dictionary<string, string>();
-            for (int i = 0; i < names.Count; i++) if (!d.ContainsKey((string)names[i])) d[(string)names[i]] = (string)values[i];
-            return d;
-        }
+        ArrayList names = new ArrayList(), values = new ArrayList();
+        Call("SplitSeralValue", Call("SerialValueFromXml"), names, values);
+        int i = names.IndexOf(name);
+        return i < 0 ? null : (string)values[i];
     }
 
     /// <summary>Sets a display value, as a page's input does.</summary>
@@ -493,8 +478,6 @@ public sealed class Bid : IDisposable
 
     /// <summary>The project XML in memory.</summary>
     public XmlDocument Xml => Priv.Get<XmlDocument>(Frm, "g_strXmlPrj");
-
-    public string Value(string name) => Values.TryGetValue(name, out var v) ? v : null;
 
     /// <summary>Calls a private handler or method of the form.</summary>
     public object Call(string method, params object[] args) => Priv.Call(Frm, method, args);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
@@ -122,11 +123,9 @@ public class RuleTests
             b.Set("小写人民币", price);
             b.Set("大写人民币", price == "" ? "" : "壹拾伍万元整");
             b.Set("监理酬金", "100000");
-            ArrayList name = new ArrayList(), url = new ArrayList(), count = new ArrayList(), type = new ArrayList(), content = new ArrayList();
-            b.Frm.ValidateAllPage(ref name, ref url, ref count, ref type, ref content, false);
 
-            var rows = Enumerable.Range(0, name.Count).Where(i => (string)name[i] == "投标函及投标函附录" && (string)url[i] == "投标函及投标函附录.html")
-                .ToDictionary(i => (string)type[i], i => (string)count[i] + " " + content[i]);
+            var rows = Check(b, false).Where(r => r.name == "投标函及投标函附录" && r.url == "投标函及投标函附录.html")
+                .ToDictionary(r => r.type, r => r.count + " " + r.content);
             Assert.Equal(errors == null ? null : errors + " 【必填项】未填写！", rows.TryGetValue("错误", out var e) ? e : null);
             Assert.Equal("3 【非必填项】未填写！", rows["警告"]);
         }
@@ -145,16 +144,23 @@ public class RuleTests
             File.WriteAllBytes(pdf, Env.Pdf(1));
             Sign(pdf, seals);
             b.Call("SaveProject", false);
-            ArrayList name = new ArrayList(), url = new ArrayList(), count = new ArrayList(), type = new ArrayList(), content = new ArrayList();
-            b.Frm.ValidateAllPage(ref name, ref url, ref count, ref type, ref content, true);
 
-            var rows = Enumerable.Range(0, name.Count).Where(i => (string)url[i] == "pdf.html?nodeText=投标函及投标函附录").ToList();
-            Assert.Equal(message, rows.Select(i => (string)content[i]).SingleOrDefault());
-            if (message != null) Assert.Equal("错误", type[rows[0]]);
+            var rows = Check(b, true);
+            var letter = rows.Where(r => r.url == "pdf.html?nodeText=投标函及投标函附录").ToList();
+            Assert.Equal(message, letter.Select(r => r.content).SingleOrDefault());
+            if (message != null) Assert.Equal("错误", letter[0].type);
             // The other checked PDFs, not made, are reported as such.
-            Assert.Contains(Enumerable.Range(0, name.Count), i => (string)name[i] == "技术建议书" && (string)content[i] == "未上传附件！" && (string)type[i] == "错误");
+            Assert.Contains(rows, r => r.name == "技术建议书" && r.content == "未上传附件！" && r.type == "错误");
         }
     });
+
+    /// <summary>ValidateAllPage's five lists (as error.html gets them) as rows.</summary>
+    static List<(string name, string url, string count, string type, string content)> Check(Bid b, bool pdf)
+    {
+        ArrayList name = new ArrayList(), url = new ArrayList(), count = new ArrayList(), type = new ArrayList(), content = new ArrayList();
+        b.Frm.ValidateAllPage(ref name, ref url, ref count, ref type, ref content, pdf);
+        return Enumerable.Range(0, name.Count).Select(i => ((string)name[i], (string)url[i], (string)count[i], (string)type[i], (string)content[i])).ToList();
+    }
 
     /// <summary>Seals a PDF the way the reader's 签章 button does.</summary>
     static void Sign(string pdf, int seals)
@@ -169,44 +175,46 @@ public class RuleTests
     }
 
     [Fact]
-    public void Word_template_placeholders_take_the_display_values() => Ui.Run(() =>
+    public void Word_template_placeholders_take_the_display_values()
     {
-        using (var env = new Env())
-        using (var dlg = new Dialogs())
-        {
-            ArrayList names = new ArrayList { "法人姓名", "投标人名称", "代理人姓名", "项目名称", "标段名称", "委托期限" };
-            ArrayList values = new ArrayList { "张三", "某监理公司", "李四", "地铁一号线监理", "一标段", "90日" };
-            string dst = env.P("授权委托书.doc");
-            GalmeTec.GetTBFile(Path.Combine(FileBLL.GetTBDstDir(), "word", "授权委托书.doc"), dst, ref names, ref values);
-
-            string text = Env.DocxText(dst);
-            Assert.Contains("本人张三系某监理公司的法定代表人，现委托李四（身份证号码：{代理人身份证号}）", text);
-            Assert.Contains("修改地铁一号线监理一标段投标文件", text);
-            Assert.Contains("委托期限：90日。", text);
-            Assert.Empty(dlg.Shown);
-        }
-    });
+        string text = Fill("授权委托书.doc",
+            new ArrayList { "法人姓名", "投标人名称", "代理人姓名", "项目名称", "标段名称", "委托期限" },
+            new ArrayList { "张三", "某监理公司", "李四", "地铁一号线监理", "一标段", "90日" });
+        Assert.Contains("本人张三系某监理公司的法定代表人，现委托李四（身份证号码：{代理人身份证号}）", text);
+        Assert.Contains("修改地铁一号线监理一标段投标文件", text);
+        Assert.Contains("委托期限：90日。", text);
+    }
 
     [Fact]
-    public void Word_table_templates_get_one_row_per_selected_entry() => Ui.Run(() =>
+    public void Word_table_templates_get_one_row_per_selected_entry()
     {
-        using (var env = new Env())
-        using (var dlg = new Dialogs())
-        {
-            ArrayList names = new ArrayList { "投标人名称", "业绩资料表" };
-            ArrayList values = new ArrayList { "某监理公司",
+        string text = Fill("业绩资料表.doc",
+            new ArrayList { "投标人名称", "业绩资料表" },
+            new ArrayList { "某监理公司",
                 "[{\"isSelect\":\"true\",\"BiaoDuanName\":\"二号线监理\",\"YezhuInfo\":\"某地铁公司\",\"KaiJungongDT\":\"2019-2022\",\"PName\":\"李四\",\"GongchengInfo\":\"地下车站\",\"HetongMoney\":\"300万\"}," +
-                "{\"isSelect\":\"\",\"BiaoDuanName\":\"未选业绩\"}]" };
-            string dst = env.P("业绩资料表.doc");
-            GalmeTec.GetTBFile(Path.Combine(FileBLL.GetTBDstDir(), "word", "业绩资料表.doc"), dst, ref names, ref values);
+                "{\"isSelect\":\"\",\"BiaoDuanName\":\"未选业绩\"}]" });
+        Assert.Contains("1|二号线监理|某地铁公司|2019-2022|李四|地下车站|300万|", text);
+        Assert.DoesNotContain("未选业绩", text);
+        Assert.Contains("投标人：某监理公司（盖单位章）", text);
+    }
 
-            string text = Env.DocxText(dst);
-            Assert.Contains("1|二号线监理|某地铁公司|2019-2022|李四|地下车站|300万|", text);
-            Assert.DoesNotContain("未选业绩", text);
-            Assert.Contains("投标人：某监理公司（盖单位章）", text);
-            Assert.Empty(dlg.Shown);
-        }
-    });
+    /// <summary>Fills the web root's Word template <paramref name="doc"/> with the values, as OnMakePDF does; returns its text. No message may show.</summary>
+    static string Fill(string doc, ArrayList names, ArrayList values)
+    {
+        string text = null;
+        Ui.Run(() =>
+        {
+            using (var env = new Env())
+            using (var dlg = new Dialogs())
+            {
+                string dst = env.P(doc);
+                GalmeTec.GetTBFile(Path.Combine(FileBLL.GetTBDstDir(), "word", doc), dst, ref names, ref values);
+                text = Env.DocxText(dst);
+                Assert.Empty(dlg.Shown);
+            }
+        });
+        return text;
+    }
 
     [Fact]
     public void Bid_envelope_opens_again_with_the_tenderers_key() => Ui.Run(() =>

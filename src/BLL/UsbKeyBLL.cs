@@ -31,7 +31,7 @@ namespace ZBTools.BLL
         /// </summary>
         public static string GetSignCertContent(CryptoAgent agent)
         {
-            return agent == null ? "" : agent.GetSignCertContent();
+            return agent.GetSignCertContent();
         }
 
         /// <summary>
@@ -42,7 +42,6 @@ namespace ZBTools.BLL
         /// <param name="cert">签名证书内容</param>
         public static string GetFileSignature(string path, CryptoAgent agent, string cert)
         {
-            if (agent == null || string.IsNullOrEmpty(cert)) return "";
             return agent.SignFile(path);
         }
     }

@@ -40,7 +40,6 @@ namespace ZBTools
         private readonly int m_uiThreadId;
         private string m_exception = "";
         private int m_maxValue = 100;
-        private int m_minValue = 0;
         private bool m_closed = false;
 
         private Label lblInfo;
@@ -90,11 +89,7 @@ namespace ZBTools
         /// </summary>
         public int MinValue
         {
-            set
-            {
-                m_minValue = value;
-                OnUI(() => progressBar.Minimum = Math.Min(value, progressBar.Maximum));
-            }
+            set { OnUI(() => progressBar.Minimum = Math.Min(value, progressBar.Maximum)); }
         }
 
         /// <summary>

@@ -10,7 +10,6 @@ namespace ZBTools
     public class FrmSign : Form
     {
         private AxPDFReader axPDFReader;
-        private bool m_closed = false;
         private int m_signCount = 0;
 
         public FrmSign()
@@ -36,7 +35,6 @@ namespace ZBTools
         {
             // 关闭文件前记下签章个数，供关闭后的 GetSignCount 使用
             m_signCount = axPDFReader.SignatureCount();
-            m_closed = true;
             axPDFReader.WebClose();
         }
 
@@ -63,11 +61,11 @@ namespace ZBTools
         }
 
         /// <summary>
-        /// 当前打开文件的签章个数
+        /// 窗口关闭时文件的签章个数
         /// </summary>
         public int GetSignCount()
         {
-            return m_closed ? m_signCount : axPDFReader.SignatureCount();
+            return m_signCount;
         }
     }
 }

@@ -108,7 +108,6 @@ namespace ZBTools
                 return;
             }
             XmlElement root = doc.DocumentElement;
-            if (root == null) return;
             Text = "查看投标文件 - " + root.GetAttribute("XiangMuMC");
 
             foreach (XmlAttribute attr in root.Attributes)

@@ -45,7 +45,7 @@ namespace ZBTools
         private readonly ArrayList m_arrValue;
 
         /// <summary>
-        /// 构造函数。输出参数在工作完成后装有更新后的显示名称、值和工程XML
+        /// 构造函数。输出参数在获取成功后装有更新后的显示名称、值；工程XML就地更新
         /// </summary>
         /// <param name="form">主窗体</param>
         /// <param name="names">要获取的显示名称</param>
@@ -58,15 +58,9 @@ namespace ZBTools
             m_form = form;
             m_names = (string[])names.ToArray(typeof(string));
             m_oldValues = oldValues;
-            XmlDocument xml = form.g_strXmlPrj;
-
-            // 先装入当前值，获取失败时保持原样
-            m_arrName = new ArrayList();
-            m_arrValue = new ArrayList();
-            FillSerialLists();
-            arrName = m_arrName;
-            arrValue = m_arrValue;
-            prjXml = xml;
+            m_arrName = arrName = new ArrayList();
+            m_arrValue = arrValue = new ArrayList();
+            prjXml = form.g_strXmlPrj;
 
             form.frmProgress.Work = Run;
         }
@@ -76,8 +70,6 @@ namespace ZBTools
         /// </summary>
         private void Run(FrmProgressBar fpb)
         {
-            StartEventArgs.runAsynFlagArgs = true;
-            StartEventArgs.successOrNotFlag = false;
             string reason = "";
             try
             {
@@ -86,50 +78,36 @@ namespace ZBTools
                 fpb.CurrentValue = 0;
                 fpb.Info = "正在获取诚信库数据......";
 
+                TBBLL tbBll = new TBBLL();
                 string qyXml;
-                if (!new TBBLL().VaildateCertUnit(out qyXml))
+                if (!tbBll.VaildateCertUnit(out qyXml))
                 {
                     reason = "该加密锁没有招标服务类别的诚信库数据。";
                 }
                 else
                 {
                     fpb.CurrentValue = 30;
-                    string[] values = new TBBLL().GetCertUnitValues(m_names, qyXml, m_oldValues);
+                    string[] values = tbBll.GetCertUnitValues(m_names, qyXml, m_oldValues);
                     fpb.Info = "正在保存诚信库数据......";
                     for (int i = 0; i < m_names.Length; i++)
                     {
-                        m_form.SetValueByDisplayName(m_names[i], values[i] ?? "");
+                        m_form.SetValueByDisplayName(m_names[i], values[i]);
                         fpb.CurrentValue = 30 + 70 * (i + 1) / m_names.Length;
                     }
-                    FillSerialLists();
-                    StartEventArgs.successOrNotFlag = true;
+                    ArrayList names = m_arrName, vals = m_arrValue;
+                    m_form.SplitSeralValue(m_form.SerialValueFromXml(), ref names, ref vals);
                 }
             }
             catch (Exception err)
             {
                 reason = "获取诚信库数据失败：" + err.Message;
             }
-            StartEventArgs.runAsynFlagArgs = false;
 
             if (reason != "")
             {
                 StarterEventHandler handler = functionEvent;
                 if (handler != null) handler(reason, false);
             }
-        }
-
-        /// <summary>
-        /// 用工程的显示值重新装入交出的名称、值列表
-        /// </summary>
-        private void FillSerialLists()
-        {
-            ArrayList names = new ArrayList();
-            ArrayList values = new ArrayList();
-            m_form.SplitSeralValue(m_form.SerialValueFromXml(), ref names, ref values);
-            m_arrName.Clear();
-            m_arrName.AddRange(names);
-            m_arrValue.Clear();
-            m_arrValue.AddRange(values);
         }
     }
 }

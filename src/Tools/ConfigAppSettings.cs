@@ -32,7 +32,6 @@ namespace ZBTools
                 config.AppSettings.Settings[key].Value = value;
 
             config.Save(ConfigurationSaveMode.Modified);
-            ConfigurationManager.RefreshSection("appSettings");
         }
     }
 }

@@ -48,6 +48,19 @@ namespace Aspose.Words
         }
 
         /// <summary>
+        /// 正文、各页眉、各页脚的根元素
+        /// </summary>
+        internal IEnumerable<OpenXmlElement> Roots
+        {
+            get
+            {
+                return new OpenXmlElement[] { Main.Document }
+                    .Concat(Main.HeaderParts.Select(h => (OpenXmlElement)h.Header))
+                    .Concat(Main.FooterParts.Select(f => (OpenXmlElement)f.Footer));
+            }
+        }
+
+        /// <summary>
         /// 文档全部内容的范围（正文、页眉、页脚）
         /// </summary>
         public Range Range
@@ -109,10 +122,7 @@ namespace Aspose.Words
         /// </summary>
         public void Save(string fileName)
         {
-            IEnumerable<OpenXmlElement> roots = new OpenXmlElement[] { Main.Document }
-                .Concat(Main.HeaderParts.Select(h => (OpenXmlElement)h.Header))
-                .Concat(Main.FooterParts.Select(f => (OpenXmlElement)f.Footer));
-            foreach (W.TableCell cell in roots.SelectMany(r => r.Descendants<W.TableCell>()).ToList())
+            foreach (W.TableCell cell in Roots.SelectMany(r => r.Descendants<W.TableCell>()).ToList())
             {
                 if (!(cell.ChildElements.LastOrDefault(e => !IsProperty(e)) is W.Paragraph))
                 {

@@ -8,7 +8,6 @@ using System.Net;
 using System.Text.RegularExpressions;
 using Aspose.Words.Tables;
 using DocumentFormat.OpenXml;
-using DocumentFormat.OpenXml.Packaging;
 using W = DocumentFormat.OpenXml.Wordprocessing;
 
 namespace Aspose.Words
@@ -179,21 +178,12 @@ namespace Aspose.Words
         }
 
         /// <summary>
-        /// 插入超链接，文字用当前字体
+        /// 在正文中插入指向网址的超链接（调用方只传网址，isBookmark 为 false），文字用当前字体
         /// </summary>
         public void InsertHyperlink(string displayText, string urlOrBookmark, bool isBookmark)
         {
             W.Hyperlink link = new W.Hyperlink();
-            if (isBookmark)
-            {
-                link.Anchor = urlOrBookmark;
-            }
-            else
-            {
-                OpenXmlPartRootElement root = m_Para.Ancestors<OpenXmlPartRootElement>().FirstOrDefault();
-                OpenXmlPart part = root != null && root.OpenXmlPart != null ? root.OpenXmlPart : Document.Main;
-                link.Id = part.AddHyperlinkRelationship(new Uri(urlOrBookmark, UriKind.RelativeOrAbsolute), true).Id;
-            }
+            link.Id = Document.Main.AddHyperlinkRelationship(new Uri(urlOrBookmark, UriKind.RelativeOrAbsolute), true).Id;
             W.Run run = NewRun();
             run.AppendChild(new W.Text(displayText ?? "") { Space = SpaceProcessingModeValues.Preserve });
             link.AppendChild(run);

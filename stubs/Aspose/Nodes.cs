@@ -164,20 +164,11 @@ namespace Aspose.Words
         }
 
         /// <summary>
-        /// 在 refChild 之后插入 newChild（refChild 为 null 时插在最前）
+        /// 在子节点 refChild 之后插入 newChild
         /// </summary>
         public Node InsertAfter(Node newChild, Node refChild)
         {
-            if (refChild != null)
-            {
-                refChild.El.InsertAfterSelf(newChild.El);
-            }
-            else
-            {
-                OpenXmlElement first = Children.FirstOrDefault();
-                if (first != null) first.InsertBeforeSelf(newChild.El);
-                else El.AppendChild(newChild.El);
-            }
+            refChild.El.InsertAfterSelf(newChild.El);
             return newChild;
         }
 

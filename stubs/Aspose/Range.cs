@@ -92,10 +92,7 @@ namespace Aspose.Words
         private int Process(Regex pattern, IReplacingCallback handler, string replacement, bool isForward)
         {
             int count = 0;
-            IEnumerable<OpenXmlElement> roots = new OpenXmlElement[] { m_Doc.Main.Document }
-                .Concat(m_Doc.Main.HeaderParts.Select(h => (OpenXmlElement)h.Header))
-                .Concat(m_Doc.Main.FooterParts.Select(f => (OpenXmlElement)f.Footer));
-            List<W.Paragraph> paras = roots.SelectMany(r => r.Descendants<W.Paragraph>()).ToList();
+            List<W.Paragraph> paras = m_Doc.Roots.SelectMany(r => r.Descendants<W.Paragraph>()).ToList();
             if (!isForward) paras.Reverse();
             foreach (W.Paragraph para in paras)
             {

@@ -72,14 +72,13 @@ namespace Aspose.Words.Tables
         }
 
         /// <summary>
-        /// 把行插到第 index 行的位置（index 等于行数时追加到末尾）
+        /// 把行插到第 index 行的位置（index 等于行数时追加到末尾；表格至少有一行）
         /// </summary>
         public void Insert(int index, Node node)
         {
             List<W.TableRow> rows = Items;
             if (index < rows.Count) rows[index].InsertBeforeSelf(node.El);
-            else if (rows.Count > 0) rows[rows.Count - 1].InsertAfterSelf(node.El);
-            else m_Table.El.AppendChild(node.El);
+            else rows[rows.Count - 1].InsertAfterSelf(node.El);
         }
 
         /// <summary>

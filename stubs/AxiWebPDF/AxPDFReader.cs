@@ -19,7 +19,6 @@ namespace AxiWebPDF
         private readonly Label lblInfo;
         private readonly Button btnSign;
         private string m_FilePath;
-        private bool m_AllowSign;
 
         /// <summary>
         /// 构造函数
@@ -34,16 +33,12 @@ namespace AxiWebPDF
         }
 
         /// <summary>
-        /// 是否允许签章
+        /// 是否允许签章（即签章按钮是否可用）
         /// </summary>
         public bool AllowSign
         {
-            get { return m_AllowSign; }
-            set
-            {
-                m_AllowSign = value;
-                btnSign.Enabled = m_AllowSign && m_FilePath != null;
-            }
+            get { return btnSign.Enabled; }
+            set { btnSign.Enabled = value; }
         }
 
         /// <summary>
@@ -53,7 +48,6 @@ namespace AxiWebPDF
         {
             m_FilePath = path;
             ShowInfo();
-            btnSign.Enabled = m_AllowSign;
         }
 
         /// <summary>
@@ -75,7 +69,6 @@ namespace AxiWebPDF
         {
             m_FilePath = null;
             lblInfo.Text = "";
-            btnSign.Enabled = false;
         }
 
         private void btnSign_Click(object sender, EventArgs e)

@@ -7,14 +7,13 @@ using System.IO;
 namespace BurnCD
 {
     /// <summary>
-    /// 刻录机
+    /// 刻录机（调用方只判断是否取到）
     /// </summary>
-    public interface IRecorder
+    public class IRecorder
     {
-        /// <summary>
-        /// 刻录机名称
-        /// </summary>
-        string Name { get; }
+        internal IRecorder()
+        {
+        }
     }
 
     /// <summary>
@@ -63,17 +62,7 @@ namespace BurnCD
         /// </summary>
         public IRecorder GetRecorder(string name)
         {
-            return new Recorder(name);
-        }
-
-        private class Recorder : IRecorder
-        {
-            public Recorder(string name)
-            {
-                Name = name;
-            }
-
-            public string Name { get; private set; }
+            return new IRecorder();
         }
     }
 }

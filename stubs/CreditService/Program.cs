@@ -99,7 +99,7 @@ public class CreditServer
     {
         string lockNo = context.Request.QueryString["lockNo"] ?? "";
         byte[] body = new byte[0];
-        if (lockNo.Length > 0 && lockNo.IndexOfAny(Path.GetInvalidFileNameChars()) < 0 && lockNo != "." && lockNo != "..")
+        if (lockNo.Length > 0 && lockNo.IndexOfAny(Path.GetInvalidFileNameChars()) < 0)
         {
             string path = Path.Combine(m_DataDir, lockNo + ".xml");
             if (File.Exists(path)) body = Encoding.UTF8.GetBytes(File.ReadAllText(path));

@@ -8,15 +8,10 @@ using System.Security.Cryptography.X509Certificates;
 namespace CryptoKitLib
 {
     /// <summary>
-    /// 证书代理接口（CA锁组件）
+    /// 证书代理接口（CA锁组件）：通过接口调用的成员
     /// </summary>
     public interface CryptoAgent
     {
-        /// <summary>
-        /// 签名证书序列号（锁号），无锁时为空
-        /// </summary>
-        string GetCertSerialNumber();
-
         /// <summary>
         /// 签名证书内容（Base64 DER），无锁时为空
         /// </summary>
@@ -26,11 +21,6 @@ namespace CryptoKitLib
         /// 对文件的SHA-1摘要做RSA签名，返回Base64，无锁时为空
         /// </summary>
         string SignFile(string filePath);
-
-        /// <summary>
-        /// 数字信封：用证书文件中的公钥加密文件，密文写入 文件名.enc，返回加密后的对称密钥（Base64）
-        /// </summary>
-        string EnvelopeEncryptFile(string filePath, string certFile);
     }
 
     /// <summary>
@@ -124,17 +114,12 @@ namespace CryptoKitLib
         }
 
         /// <summary>
-        /// 读取证书文件（PEM 或 DER）
+        /// 读取 PEM 证书文件（调用方写入的是 PEM）
         /// </summary>
         internal static X509Certificate2 ReadCertFile(string certFile)
         {
-            string text = File.ReadAllText(certFile);
-            if (text.Contains("-----BEGIN CERTIFICATE-----"))
-            {
-                string b64 = text.Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "");
-                return new X509Certificate2(Convert.FromBase64String(b64.Trim()));
-            }
-            return new X509Certificate2(File.ReadAllBytes(certFile));
+            string b64 = File.ReadAllText(certFile).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "");
+            return new X509Certificate2(Convert.FromBase64String(b64.Trim()));
         }
     }
 }

@@ -89,20 +89,6 @@ namespace DevExpress.XtraBars.Ribbon
     }
 
     /// <summary>
-    /// 画廊项集合
-    /// </summary>
-    public class GalleryItemCollection : Collection<GalleryItem>
-    {
-        internal BaseGallery Gallery;
-
-        protected override void InsertItem(int index, GalleryItem item)
-        {
-            base.InsertItem(index, item);
-            if (Gallery != null) Gallery.OnChanged();
-        }
-    }
-
-    /// <summary>
     /// 画廊项组
     /// </summary>
     public class GalleryItemGroup
@@ -112,7 +98,7 @@ namespace DevExpress.XtraBars.Ribbon
         /// </summary>
         public GalleryItemGroup()
         {
-            Items = new GalleryItemCollection();
+            Items = new Collection<GalleryItem>();
         }
 
         /// <summary>
@@ -123,27 +109,7 @@ namespace DevExpress.XtraBars.Ribbon
         /// <summary>
         /// 组中的画廊项
         /// </summary>
-        public GalleryItemCollection Items { get; private set; }
-    }
-
-    /// <summary>
-    /// 画廊项组集合
-    /// </summary>
-    public class GalleryItemGroupCollection : Collection<GalleryItemGroup>
-    {
-        private readonly BaseGallery gallery;
-
-        internal GalleryItemGroupCollection(BaseGallery gallery)
-        {
-            this.gallery = gallery;
-        }
-
-        protected override void InsertItem(int index, GalleryItemGroup item)
-        {
-            base.InsertItem(index, item);
-            item.Items.Gallery = gallery;
-            gallery.OnChanged();
-        }
+        public Collection<GalleryItem> Items { get; private set; }
     }
 
     /// <summary>
@@ -156,7 +122,7 @@ namespace DevExpress.XtraBars.Ribbon
         /// </summary>
         public BaseGallery()
         {
-            Groups = new GalleryItemGroupCollection(this);
+            Groups = new Collection<GalleryItemGroup>();
             ShowItemText = false;
             AllowHoverImages = true;
             ColumnCount = 5;
@@ -166,7 +132,7 @@ namespace DevExpress.XtraBars.Ribbon
         /// <summary>
         /// 画廊项组
         /// </summary>
-        public GalleryItemGroupCollection Groups { get; private set; }
+        public Collection<GalleryItemGroup> Groups { get; private set; }
 
         /// <summary>
         /// 是否允许筛选（本替代库不提供筛选）
@@ -202,16 +168,6 @@ namespace DevExpress.XtraBars.Ribbon
         /// 画廊项图片自绘事件
         /// </summary>
         public event GalleryItemCustomDrawEventHandler CustomDrawItemImage;
-
-        /// <summary>
-        /// 组或项增加时触发
-        /// </summary>
-        internal event Action Changed;
-
-        internal void OnChanged()
-        {
-            if (Changed != null) Changed();
-        }
 
         /// <summary>
         /// 把各组的画廊项排成按钮放进容器，返回所占高度
@@ -357,22 +313,12 @@ namespace DevExpress.XtraBars.Ribbon
     /// </summary>
     public class RibbonGalleryBarItem : BarItem
     {
-        private Panel items;
-        private bool refreshPending;
-
         /// <summary>
         /// 构造
         /// </summary>
         public RibbonGalleryBarItem()
         {
             Gallery = new InRibbonGallery();
-            Gallery.Changed += delegate
-            {
-                // 项加入后调用方还要设置图片，故延后到消息循环中刷新
-                if (items == null || !items.IsHandleCreated || refreshPending) return;
-                refreshPending = true;
-                items.BeginInvoke(new MethodInvoker(RefreshItems));
-            };
         }
 
         /// <summary>
@@ -385,10 +331,11 @@ namespace DevExpress.XtraBars.Ribbon
             Panel pnl = new Panel();
             pnl.Size = new Size(260, 88);
             pnl.BorderStyle = BorderStyle.FixedSingle;
-            items = new Panel();
+            Panel items = new Panel();
             items.Bounds = new Rectangle(0, 0, 236, 86);
             items.AutoScroll = true;
-            items.HandleCreated += delegate { RefreshItems(); };
+            // 画廊项都在窗口显示前加好，显示时一次排好
+            items.HandleCreated += delegate { Gallery.Fill(items, Gallery.OnItemClick); };
             Button drop = new Button();
             drop.Text = "▼";
             drop.Bounds = new Rectangle(238, 0, 20, 86);
@@ -400,12 +347,6 @@ namespace DevExpress.XtraBars.Ribbon
 
         internal override void UpdateControl(Control c)
         {
-        }
-
-        private void RefreshItems()
-        {
-            refreshPending = false;
-            Gallery.Fill(items, Gallery.OnItemClick);
         }
     }
 

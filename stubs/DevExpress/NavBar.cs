@@ -70,7 +70,10 @@ namespace DevExpress.XtraNavBar
         /// <summary>
         /// 是否在组按钮（即展开按钮）上
         /// </summary>
-        public bool InGroupButton { get; internal set; }
+        public bool InGroupButton
+        {
+            get { return InExpandButton; }
+        }
 
         /// <summary>
         /// 所在的组
@@ -107,7 +110,6 @@ namespace DevExpress.XtraNavBar
     /// </summary>
     public class NavBarItem : NavElement
     {
-        private string caption;
         private bool enabled = true;
 
         /// <summary>
@@ -120,22 +122,14 @@ namespace DevExpress.XtraNavBar
         /// </summary>
         public NavBarItem(string caption)
         {
-            this.caption = caption;
+            Caption = caption;
             Appearance.Changed = delegate { foreach (NavBarItemLink link in Links) link.Update(); };
         }
 
         /// <summary>
         /// 标题
         /// </summary>
-        public string Caption
-        {
-            get { return caption; }
-            set
-            {
-                caption = value;
-                foreach (NavBarItemLink link in Links) link.Update();
-            }
-        }
+        public string Caption { get; private set; }
 
         /// <summary>
         /// 是否可用
@@ -276,7 +270,7 @@ namespace DevExpress.XtraNavBar
         /// <summary>
         /// 标题
         /// </summary>
-        public string Caption { get; set; }
+        public string Caption { get; private set; }
 
         /// <summary>
         /// 名称
@@ -346,7 +340,7 @@ namespace DevExpress.XtraNavBar
     }
 
     /// <summary>
-    /// 导航栏：从上到下排列各组，单击组标题展开或折叠
+    /// 导航栏：从上到下排列各组，单击组标题右侧的展开按钮展开或折叠（单击标题其余部分由窗体的 MouseDown 处理）
     /// </summary>
     public class NavBarControl : Control, ISkinnable
     {
@@ -397,7 +391,6 @@ namespace DevExpress.XtraNavBar
                 info.Group = group;
                 info.InGroupCaption = true;
                 info.InExpandButton = pt.X >= group.CaptionBounds.Right - ButtonWidth;
-                info.InGroupButton = info.InExpandButton;
             }
             return info;
         }
@@ -466,7 +459,7 @@ namespace DevExpress.XtraNavBar
             base.OnMouseClick(e);
             if (e.Button != MouseButtons.Left) return;
             NavBarHitInfo info = CalcHitInfo(e.Location);
-            if (info.InGroupCaption) info.Group.Expanded = !info.Group.Expanded;
+            if (info.InExpandButton) info.Group.Expanded = !info.Group.Expanded;
         }
 
         protected override void OnPaint(PaintEventArgs e)

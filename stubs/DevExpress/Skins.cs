@@ -60,9 +60,9 @@ namespace DevExpress.Skins
             new SkinContainer("Office Blue", 0xDCE7F5, 0xA9C5EB, 0xF0F6FD, 0x6593CF, 0x15428B),
             new SkinContainer("Office Silver", 0xE9EDF1, 0xC5CCD5, 0xF7F8FA, 0x8B949F, 0x3B3B3B),
             new SkinContainer("Office Black", 0xC9CDD2, 0x8E949B, 0xE6E8EB, 0x303030, 0x101010),
-            new SkinContainer("Caramel", 0xF2E6D2, 0xD9BF94, 0xFBF5EA, 0x9C7A48, 0x4A3520),
-            new SkinContainer("Spring", 0xE3F1DC, 0xB5D9A2, 0xF4FAF0, 0x5E9A44, 0x27421B),
-            new SkinContainer("Lilian", 0xEDE6F3, 0xCDBDE0, 0xF8F5FB, 0x8567A8, 0x3C2A52),
+            new SkinContainer("暖沙", 0xF2E6D2, 0xD9BF94, 0xFBF5EA, 0x9C7A48, 0x4A3520),
+            new SkinContainer("青草", 0xE3F1DC, 0xB5D9A2, 0xF4FAF0, 0x5E9A44, 0x27421B),
+            new SkinContainer("丁香", 0xEDE6F3, 0xCDBDE0, 0xF8F5FB, 0x8567A8, 0x3C2A52),
         };
 
         public IEnumerator GetEnumerator()
@@ -117,7 +117,7 @@ namespace DevExpress.Skins
             }
             ISkinnable skinnable = root as ISkinnable;
             if (skinnable != null) skinnable.ApplySkin(skin);
-            if (root is System.Windows.Forms.Button && !(root is DevExpress.XtraEditors.SimpleButton))
+            if (root is System.Windows.Forms.Button)
                 root.BackColor = skin.Button;
             foreach (Control child in root.Controls)
                 ApplyTo(child, skin);

@@ -221,7 +221,7 @@ namespace DevExpress.XtraBars
     }
 
     /// <summary>
-    /// 工具项链接集合：增删时通知所在容器重新布局
+    /// 工具项链接集合：加入工具项时通知所在容器重新布局
     /// </summary>
     public class BarItemLinkCollection : Collection<BarItem>
     {
@@ -236,12 +236,6 @@ namespace DevExpress.XtraBars
         {
             base.InsertItem(index, item);
             item.Changed += changed;
-            changed();
-        }
-
-        protected override void RemoveItem(int index)
-        {
-            base.RemoveItem(index);
             changed();
         }
     }

@@ -95,6 +95,16 @@ function grid(name, cols, keep, nosel) {
     }
     $('grid').innerHTML = s + '</table>';
 }
+/* 监理人员表：项目总监页取type为ZJListInfo的行，项目监理页取JLListInfo的行 */
+function staff(type) {
+    grid('监理人员表', [['PeopleName','姓名'],['ZJSex','性别'],['Age','年龄'],['ZhiCheng','职称'],['ZJGangwei','岗位','e'],['Xueli','学历','e'],['ZhuceZhuanye','注册专业','e'],['ZyZsNameAndNO','注册证书','e'],['JlServiceStep','服务阶段','e'],['JLZigeZS','监理资格证书','c'],['QTZhiYeInFo','其他执业资格','c'],['GangweiZS','岗位证书','c']], function (r) { return r.type == type; });
+}
+/* 已选人员按勾选顺序编号(selIndex)，并存入已选中监理人员表，重新获取数据时保留选择 */
+function picked(rows) {
+    var n = 0;
+    for (var i = 0; i < rows.length; i++) rows[i].selIndex = rows[i].isSelect == 'true' ? String(n++) : '0';
+    document.getElementsByName('已选中监理人员表')[0].value = JSON.stringify(rows);
+}
 function save() {
     if (window.onGrid) onGrid(G.rows);
     G.h.value = JSON.stringify(G.rows);
@@ -109,4 +119,8 @@ function tk(name) {
             + '<td><input value="' + esc(G.rows[i].TKContents) + '" onchange="G.rows[' + i + '].TKContents=this.value;save()"></td>'
             + '<td><button type="button" onclick="G.rows.splice(' + i + ',1);save();tk(\'' + name + '\')">删除</button></td></tr>';
     $('grid').innerHTML = s + '</table><button type="button" onclick="G.rows.push({TKName:\'\',TKContents:\'\'});save();tk(\'' + name + '\')">增加条款</button>';
+}
+/* pdf.html、up.html：对第i个文档(D[i]为程序传入的文档状态)发送命令的按钮，ask为先确认的提示 */
+function act(i, cmd, text, ask) {
+    return '<button type="button" onclick="' + (ask ? 'if(confirm(\'' + ask + '\'))' : '') + 'send(\'' + cmd + '\',D[' + i + '].file)">' + text + '</button>';
 }
