@@ -41,7 +41,7 @@ public sealed class Env : IDisposable
         try { Directory.Delete(Dir, true); } catch (Exception) { }
     }
 
-    /// <summary>A tender file (.JDZF, design.md §1.2); <paramref name="drop"/> names a required element to leave out.</summary>
+    /// <summary>A tender file (.JDZF); <paramref name="drop"/> names a required element to leave out.</summary>
     public string TenderFile(string drop = null)
     {
         var pbzb = Pbzb("200000", "0", "1，7", "<ZBFile FileName=\"招标文件\" FileLx=\"1\" TenderLx=\"1\" TenderName=\"zb.pdf\"/>");
@@ -59,7 +59,7 @@ public sealed class Env : IDisposable
         return path;
     }
 
-    /// <summary>An answer file (.JNCF, design.md §1.4) of 标段 <paramref name="biaoDuanNo"/>: new 最高投标限价 and a 答疑 PDF.</summary>
+    /// <summary>An answer file (.JNCF) of 标段 <paramref name="biaoDuanNo"/>: new 最高投标限价 and a 答疑 PDF.</summary>
     public string AnswerFile(string biaoDuanNo = "BD-1", string lianheti = "0")
     {
         var pbzb = Pbzb("180000", lianheti, "1，8",
@@ -84,7 +84,7 @@ public sealed class Env : IDisposable
         "<ZBInfoMx BookMarkName=\"监理服务期\" MarkValue=\"36个月\"/><ZBInfoMx BookMarkName=\"最高投标限价\" MarkValue=\"" + maxPrice + "\"/></ZBInfo>" +
         "<ZBFileTender>" + files + "</ZBFileTender></BiaoShu></XiangMuInfo>";
 
-    /// <summary>The lock's enterprise data (design.md §4 "Source"), served by the credit service for this key.</summary>
+    /// <summary>The lock's enterprise data, served by the credit service for this key.</summary>
     public void EnterpriseData()
     {
         string xml = "<?xml version=\"1.0\" encoding=\"utf-8\"?><root><NewDataSet>" +

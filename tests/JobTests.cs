@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -11,7 +12,7 @@ using Xunit;
 using ZBTools;
 using ZBTools.BLL;
 
-/// <summary>One test a user job (design.md §6), started where the user starts it.</summary>
+/// <summary>One test a user job, started where the user starts it.</summary>
 [Collection("ZBTools")]
 public class JobTests
 {
@@ -250,13 +251,23 @@ public class JobTests
     });
 
     [Fact]
-    public void DWG_to_PDF_says_the_tool_is_missing() => Ui.Run(() =>
+    public void DWG_to_PDF_starts_the_converter_from_the_program_folder() => Ui.Run(() =>
     {
+        string exe = Path.Combine(Application.StartupPath, "DWG2PDF.exe");
+        Func<Process[]> converters = () => Process.GetProcesses().Where(p =>
+        {
+            try { return File.ReadAllText($"/proc/{p.Id}/cmdline").Split('\0').Contains(exe); } catch (Exception) { return false; }
+        }).ToArray();
+        var before = converters().Select(p => p.Id).ToList();
         using (var env = new Env())
         using (var b = new Bid(env, project: false))
         {
             b.Click("btnDWG2PDF_ItemClick");
-            Assert.True(b.Dlg.Saw("DWG2PDF 工具未加载"), b.Dlg.All);
+            Process[] started = null;
+            for (int i = 0; i < 50 && (started = converters().Where(p => !before.Contains(p.Id)).ToArray()).Length == 0; i++) System.Threading.Thread.Sleep(100);
+            foreach (var p in started) p.Kill();
+            Assert.Single(started);
+            Assert.Empty(b.Dlg.Shown);
         }
     });
 
