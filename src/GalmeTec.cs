@@ -96,9 +96,10 @@ namespace ZBTools
             }
             catch (Exception exp)
             {
-                // Failures inside are only shown to the user. The destination path is still
-                // returned, even though the document may not have been saved.
+                // Failures inside are shown to the user, and an empty string is returned as when
+                // the user cancels.
                 MessageBox.Show(exp.Message);
+                return "";
             }
             return strDestPath;
         }
@@ -1318,8 +1319,9 @@ namespace ZBTools
             foreach (XmlNode node in listNode)
             {
                 string strIsSelect = GetSingleNodeText(node, "isSelect");
-                // Unselected entries add no row and do not move the numbering.
-                if (strIsSelect != null && strIsSelect == "true")
+                // Unselected entries add no row and do not move the numbering. The bid-appendix and
+                // contract-reservation entries get their one row from the switch further down.
+                if (strIsSelect != null && strIsSelect == "true" && key != "{投标函附录表}" && key != "{合同保留意见表}")
                 {
                     x++;
                     irow++;
@@ -1518,6 +1520,7 @@ namespace ZBTools
                 //格式化为超链接文字
                 builder.Font.Underline = Underline.Single;
                 builder.InsertHyperlink(cellText, cellUrl, false);
+                builder.Font.Underline = Underline.None;
             }
             else
             {
@@ -1572,6 +1575,7 @@ namespace ZBTools
                 //格式化为超链接文字
                 builder.Font.Underline = Underline.Single;
                 builder.InsertHyperlink(cellText, cellUrl, false);
+                builder.Font.Underline = Underline.None;
             }
             else
             {
@@ -1625,6 +1629,7 @@ namespace ZBTools
                 //格式化为超链接文字
                 builder.Font.Underline = Underline.Single;
                 builder.InsertHyperlink(cellText, cellUrl, false);
+                builder.Font.Underline = Underline.None;
             }
             else
             {
@@ -1830,12 +1835,9 @@ namespace ZBTools
             {
                 DocumentBuilder builder = new DocumentBuilder((Document)e.MatchNode.Document);
                 builder.MoveTo(e.MatchNode);
-                // The callback runs once per match and re-encodes the shared static value on every
-                // call, so a placeholder that occurs twice gets its second copy double-encoded
-                // (for example "&" becomes "&amp;" and then "&amp;amp;"). Unlike the BR evaluator,
-                // the value is not cleared afterwards.
-                m_ReplaceValue = HttpUtility.HtmlEncode(m_ReplaceValue);
-                builder.InsertHtml(string.Format("<font color='red'>{0}</font>", m_ReplaceValue));
+                // The callback runs once per match and encodes the shared static value for this
+                // match only, so every copy of a placeholder gets the same text.
+                builder.InsertHtml(string.Format("<font color='red'>{0}</font>", HttpUtility.HtmlEncode(m_ReplaceValue)));
                 //删除匹配节点中的文本
                 e.Replacement = "";
                 return ReplaceAction.Replace;
@@ -1854,18 +1856,15 @@ namespace ZBTools
                 // The value is HTML-encoded before the line breaks are turned into "<br />". If
                 // the order were reversed, the inserted tags would be escaped and would show as
                 // literal text.
-                m_ReplaceValue = HttpUtility.HtmlEncode(m_ReplaceValue);
-                m_ReplaceValue = m_ReplaceValue.Replace("\r\n", "<br />");
-                m_ReplaceValue = m_ReplaceValue.Replace("\n", "<br />");
+                string strValue = HttpUtility.HtmlEncode(m_ReplaceValue);
+                strValue = strValue.Replace("\r\n", "<br />");
+                strValue = strValue.Replace("\n", "<br />");
                 // "&#xA;" is the encoded form of a line feed in the incoming text. It is also
                 // turned into a line break.
-                m_ReplaceValue = m_ReplaceValue.Replace("&#xA;", "<br />");
-                builder.InsertHtml(string.Format("<font color='blue'>{0}</font>", m_ReplaceValue));
+                strValue = strValue.Replace("&#xA;", "<br />");
+                builder.InsertHtml(string.Format("<font color='blue'>{0}</font>", strValue));
                 //删除匹配节点中的文本
                 e.Replacement = "";
-                // The shared value is cleared after the first match, so any later occurrence of
-                // the same placeholder in one Replace call is replaced with empty text.
-                m_ReplaceValue = "";
                 return ReplaceAction.Replace;
             }
         }

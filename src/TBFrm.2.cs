@@ -128,7 +128,7 @@ namespace ZBTools
             SaveProject(true);
         }
 
-        private void SaveProject(bool isShowMsg)
+        private bool SaveProject(bool isShowMsg)
         {
             try
             {
@@ -152,11 +152,13 @@ namespace ZBTools
                 this.Text = string.Format("{0} - 博远投标工具", currentProject.ProjectPath);
                 if (strMsg != "" && isShowMsg)
                     MessageBox.Show(strMsg);
+                return true;
             }
             catch (Exception e)
             {
                 if (isShowMsg)
                     MessageBox.Show("保存失败！失败原因：" + e.Message);
+                return false;
             }
         }
 
@@ -166,7 +168,11 @@ namespace ZBTools
             saveDlg.Filter = @"博远地铁监理投标工程文件(*.YMTF)|*.YMTF";
             if (DialogResult.OK != saveDlg.ShowDialog())
                 return;
-            SaveProject(false);
+            if (!SaveProject(false))
+            {
+                MessageBox.Show("另存工程失败！");
+                return;
+            }
             var destFilePath = Path.Combine(currentProject.ProjectDir,Path.GetFileNameWithoutExtension(currentProject.ProjectName)+".YMTF");
             File.Copy(destFilePath,saveDlg.FileName, true);
             MessageBox.Show("另存工程成功！");

@@ -246,6 +246,7 @@ namespace ZBTools
                         FrmSign fs = new FrmSign();
                         fs.SetViewOnlyPdf(strPath);
                         fs.ShowDialog(this);
+                        fs.Dispose();
                     }
                 }
             }
@@ -528,6 +529,7 @@ namespace ZBTools
                 FrmSign fs = new FrmSign();
                 fs.SetViewOnlyPdf(strPath);
                 fs.ShowDialog(this);
+                fs.Dispose();
             }
             else
             {

@@ -521,20 +521,23 @@ namespace ZBTools
         private void ribbonControl1_MouseHover(object sender, System.EventArgs e)
         {
             // A new Bitmap is created from a file under the web root on every hover, leave and
-            // click. A missing file throws here.
+            // click, and the one it replaces is disposed. A missing file throws here.
             Bitmap img = new Bitmap(File.OpenRead(g_strWebRoot + "\\images\\appicon2.png"));
+            if (pmAppMain.Ribbon.ApplicationIcon != null) pmAppMain.Ribbon.ApplicationIcon.Dispose();
             pmAppMain.Ribbon.ApplicationIcon = img;
         }
 
         private void ribbonControl1_MouseLeave(object sender, System.EventArgs e)
         {
             Bitmap img = new Bitmap(File.OpenRead(g_strWebRoot + "\\images\\appicon1.png"));
+            if (pmAppMain.Ribbon.ApplicationIcon != null) pmAppMain.Ribbon.ApplicationIcon.Dispose();
             pmAppMain.Ribbon.ApplicationIcon = img;
         }
 
         private void ribbonControl1_ApplicationButtonClick(object sender, System.EventArgs e)
         {
             Bitmap img = new Bitmap(File.OpenRead(g_strWebRoot + "\\images\\appicon3.png"));
+            if (pmAppMain.Ribbon.ApplicationIcon != null) pmAppMain.Ribbon.ApplicationIcon.Dispose();
             pmAppMain.Ribbon.ApplicationIcon = img;
         }
 
@@ -747,6 +750,7 @@ namespace ZBTools
                         MessageBox.Show("用户终止");
                         break;
                 }
+                frmProgress.Dispose();
             }
             catch (Exception err)
             {

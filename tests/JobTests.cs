@@ -131,8 +131,10 @@ public class JobTests
         }
     });
 
-    [Fact]
-    public void Save_as_copies_the_saved_project_file() => Ui.Run(() =>
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void Save_as_copies_the_saved_project_file(bool held) => Ui.Run(() =>
     {
         using (var env = new Env())
         using (var b = new Bid(env))
@@ -140,10 +142,12 @@ public class JobTests
             b.Set("小写人民币", "160000");
             string copy = env.P("副本.YMTF");
             b.Dlg.Files.Enqueue(copy);
-            b.Click("bSaveAs_ItemClick");
+            // While another program holds the project file open for reading, saving fails: no stale copy is made.
+            using (held ? File.Open(b.Ymtf, FileMode.Open, FileAccess.Read, FileShare.Read) : null)
+                b.Click("bSaveAs_ItemClick");
 
-            Assert.True(b.Dlg.Saw("另存工程成功！"), b.Dlg.All);
-            Assert.Equal("160000", Stored(copy, "小写人民币"));
+            Assert.True(b.Dlg.Saw(held ? "另存工程失败！" : "另存工程成功！"), b.Dlg.All);
+            Assert.Equal(held ? null : "160000", File.Exists(copy) ? Stored(copy, "小写人民币") : null);
         }
     });
 
@@ -210,9 +214,11 @@ public class JobTests
         using (var b = new Bid(env))
         {
             env.EnterpriseData();
+            b.Set("业绩资料表", "[{\"RowGuid\":\"YJ-1\",\"isSelect\":\"true\",\"remark\":\"\\\"重点\\\" C:\\\\业绩\"}]");
             b.Click("bUpdateLock_ItemClick");
 
             Assert.True(b.Dlg.Saw("已成功获取数字证书中的内容！"), b.Dlg.All);
+            Assert.Equal("\"重点\" C:\\业绩", (string)Newtonsoft.Json.Linq.JArray.Parse(b.Value("业绩资料表"))[0]["remark"]);
             Assert.Equal("南京市中山路1号", b.Value("投标人地址"));
             Assert.Equal("张三", b.Value("法定代表人姓名"));
             Assert.Equal("DW-GUID-1", b.Value("投标人Guid"));
@@ -436,6 +442,9 @@ public class JobTests
         using (var env = new Env())
         using (var b = new Bid(env))
         {
+            // A tree item that makes no PDF may carry no pdf attribute at all.
+            ((XmlElement)b.Xml.SelectSingleNode("lantenia/filetree/item[@name='基本信息']")).RemoveAttribute("pdf");
+            b.Call("SaveProject", false);
             b.Call("navBarSignTBFile_LinkClicked", null, null);
             Assert.EndsWith("/error.html?isValidPDF=False", b.Nav.Last());
             // onshowmakepdf: the preview without the checks.

@@ -196,6 +196,10 @@ public class RuleTests
         Assert.Contains("1|二号线监理|某地铁公司|2019-2022|李四|地下车站|300万|", text);
         Assert.DoesNotContain("未选业绩", text);
         Assert.Contains("投标人：某监理公司（盖单位章）", text);
+        // The appendix table gets one row per entry, selected or not, numbered on from its fixed rows.
+        text = Fill("投标函及投标函附录.doc", new ArrayList { "投标函附录表" },
+            new ArrayList { "[{\"isSelect\":\"true\",\"TKName\":\"工期\",\"TKContents\":\"36个月\"},{\"TKName\":\"质量\",\"TKContents\":\"合格\"}]" });
+        Assert.Contains("|4|工期|36个月|5|质量|合格|", text);
     }
 
     /// <summary>Fills the web root's Word template <paramref name="doc"/> with the values, as OnMakePDF does; returns its text. No message may show.</summary>

@@ -146,7 +146,7 @@ namespace ZBTools.BLL
         /// <param name="disableItemList"></param>
         public void RemoveTreeNode(TreeView tbTree, List<string> disableItemList)
         {
-            foreach (TreeNode parentNode in tbTree.Nodes)
+            foreach (TreeNode parentNode in new ArrayList(tbTree.Nodes))
             {
                 if (disableItemList.Contains(parentNode.Text))
                 {
@@ -250,10 +250,10 @@ namespace ZBTools.BLL
                 xmldoc.Load(xmlPath);
                 XmlNode root = xmldoc.DocumentElement;
 
-                XmlNode nodeDel = root.SelectSingleNode("ITEM[@ProjectPath='" + projectPath + "' and @LastTime='" + lastTime + "']");
+                XmlNode nodeDel = root.SelectSingleNode("ITEM[@ProjectPath=\"" + projectPath + "\" and @LastTime=\"" + lastTime + "\"]");
                 if (nodeDel == null)
                 {
-                    nodeDel = root.SelectSingleNode("ITEM[@ProjectPath='" + projectPath.Replace("\\", "\\\\") + "' and @LastTime='" + lastTime + "']");
+                    nodeDel = root.SelectSingleNode("ITEM[@ProjectPath=\"" + projectPath.Replace("\\", "\\\\") + "\" and @LastTime=\"" + lastTime + "\"]");
                 }
                 if (nodeDel != null)
                 {
@@ -323,10 +323,10 @@ namespace ZBTools.BLL
                 XmlNode root = xmldoc.DocumentElement;
 
                 string path2 = model.ProjectPath;
-                XmlNode node = root.SelectSingleNode("ITEM[@ProjectPath='" + path2 + "']");
+                XmlNode node = root.SelectSingleNode("ITEM[@ProjectPath=\"" + path2 + "\"]");
                 if (node == null)
                 {
-                    node = root.SelectSingleNode("ITEM[@ProjectPath='" + path2.Replace("\\","\\\\") + "']");
+                    node = root.SelectSingleNode("ITEM[@ProjectPath=\"" + path2.Replace("\\","\\\\") + "\"]");
                 }
                 if (node != null)
                 {
@@ -811,13 +811,13 @@ namespace ZBTools.BLL
                     {
                         case "QyYejiList":
                             hyperlinkValue = getNodeLink(node, "QyYeJiAttach", new string[] { "C301", "C401", "C501" });
-                            itemJson += ",\"isSelect\":\"" + isSelectValue + "\",\"isHide\":\"\",\"remark\":\"" + remark + "\",\"hyperlink\":\"" + hyperlinkValue + "\",\"KaiJungongDT\":\"" + kaiJuanDate + "\",\"YezhuInfo\":\"" + yeZhuInfo + "\",\"GongchengInfo\":\"" + gongChengInfo + "\",\"HetongMoney\":\"" + hetongMoney + "\"}";
+                            itemJson += ",\"isSelect\":\"" + isSelectValue + "\",\"isHide\":\"\",\"remark\":" + JsonConvert.ToString(remark) + ",\"hyperlink\":\"" + hyperlinkValue + "\",\"KaiJungongDT\":" + JsonConvert.ToString(kaiJuanDate) + ",\"YezhuInfo\":" + JsonConvert.ToString(yeZhuInfo) + ",\"GongchengInfo\":" + JsonConvert.ToString(gongChengInfo) + ",\"HetongMoney\":" + JsonConvert.ToString(hetongMoney) + "}";
                             break;
                         case "QySheBeiInfoList":
                             hyperlinkValue = getNodeLink(node, "QySheBeiAttach", new string[] { "E799", "E899" });
                             string fphUrl = getNodeLink(node, "QySheBeiAttach", new string[] { "E899" });
                             string jdggqkUrl = getNodeLink(node, "QySheBeiAttach", new string[] { "E799" });
-                            itemJson += ",\"isSelect\":\"" + isSelectValue + "\",\"isHide\":\"\",\"remark\":\"" + remark + "\",\"hyperlink\":\"" + hyperlinkValue + "\",\"fphzlhtUrl\":\"" + fphUrl + "\",\"jdggqkUrl\":\"" + jdggqkUrl + "\"}";
+                            itemJson += ",\"isSelect\":\"" + isSelectValue + "\",\"isHide\":\"\",\"remark\":" + JsonConvert.ToString(remark) + ",\"hyperlink\":\"" + hyperlinkValue + "\",\"fphzlhtUrl\":\"" + fphUrl + "\",\"jdggqkUrl\":\"" + jdggqkUrl + "\"}";
                             break;
                         case "QYInfoList":
                             string zuzhiUrl = getNodeLink(node, "QyZuZhiAttach", new string[] { "C006" });
@@ -825,15 +825,15 @@ namespace ZBTools.BLL
                             string ziZhiUrl = getNodeLink(node, "QyZiZhiAttach", new string[] { "C009" });
                             string xinyongUrl = getNodeLink(node, "QyXinYongAttach", new string[] { "C003" });
                             string kaihuUrl = getNodeLink(node, "QyKaiHuAttach", new string[] { "C007" });
-                            itemJson += ",\"isSelect\":\"\",\"isHide\":\"\",\"remark\":\"" + remark + "\",\"unitOrgNumUrl\":\"" + zuzhiUrl + "\",\"zhizhaoUrl\":\"" + yingyeUrl + "\",\"qyZizhiUrl\":\"" + ziZhiUrl + "\",\"xinyongShouceUrl\":\"" + xinyongUrl + "\",\"kaihuXukezhengUrl\":\"" + kaihuUrl + "\"}";
+                            itemJson += ",\"isSelect\":\"\",\"isHide\":\"\",\"remark\":" + JsonConvert.ToString(remark) + ",\"unitOrgNumUrl\":\"" + zuzhiUrl + "\",\"zhizhaoUrl\":\"" + yingyeUrl + "\",\"qyZizhiUrl\":\"" + ziZhiUrl + "\",\"xinyongShouceUrl\":\"" + xinyongUrl + "\",\"kaihuXukezhengUrl\":\"" + kaihuUrl + "\"}";
                             break;
                         case "QyHuoJiangList":
                             hyperlinkValue = getNodeLink(node, "QyHuoJiangAttach", new string[] { "C702" });
-                            itemJson += ",\"isSelect\":\"" + isSelectValue + "\",\"isHide\":\"\",\"remark\":\"" + remark + "\",\"hyperlink\":\"" + hyperlinkValue + "\"}";
+                            itemJson += ",\"isSelect\":\"" + isSelectValue + "\",\"isHide\":\"\",\"remark\":" + JsonConvert.ToString(remark) + ",\"hyperlink\":\"" + hyperlinkValue + "\"}";
                             break;
                         case "QyXinYuInfoList":
                             hyperlinkValue = getNodeLink(node, "QyXinYuAttach", new string[] { "D799" });
-                            itemJson += ",\"isSelect\":\"" + isSelectValue + "\",\"isHide\":\"\",\"remark\":\"" + remark + "\",\"hyperlink\":\"" + hyperlinkValue + "\"}";
+                            itemJson += ",\"isSelect\":\"" + isSelectValue + "\",\"isHide\":\"\",\"remark\":" + JsonConvert.ToString(remark) + ",\"hyperlink\":\"" + hyperlinkValue + "\"}";
                             break;
                         case "QyZiZhiList":
                             itemJson += ",\"isSelect\":\"" + isSelectValue + "\"}";
@@ -2598,7 +2598,7 @@ namespace ZBTools.BLL
             if (Directory.Exists(tempDir))
             {
                 File.SetAttributes(tempDir, FileAttributes.Normal);
-                Directory.Delete(tempDir);
+                Directory.Delete(tempDir, true);
             }
         }
 
@@ -2724,7 +2724,7 @@ namespace ZBTools.BLL
                 //pdf
                 foreach (XmlNode node in itemList)
                 {
-                    if (node.Attributes["pdf"] != null && node.Attributes["pdf"].Value == @"BiaoShu1\联合体协议书.pdf")
+                    if (node.Attributes["pdf"] == null || node.Attributes["pdf"].Value == @"BiaoShu1\联合体协议书.pdf")
                     {
                         continue;
                     }
@@ -2934,6 +2934,7 @@ namespace ZBTools.BLL
             if (string.IsNullOrEmpty(value)) return "";
             DateTime dtBirth = DateTime.Parse(value);
             int age = DateTime.Now.Year - dtBirth.Year;
+            if (DateTime.Now < dtBirth.AddYears(age)) age--;
             return age.ToString();
         }
 

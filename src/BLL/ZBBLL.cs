@@ -2783,8 +2783,8 @@ namespace ZBTools.BLL
                     // Key and value are URL-decoded only when isEncoded is set, and a null value
                     // stays null. Assigning through the indexer replaces an earlier value, so for
                     // a repeated key the last one wins. When the string ends with '&', the check
-                    // that follows resets the pair just read to an empty string under its raw key,
-                    // so "id=c&" yields id = "".
+                    // that follows adds the empty segment after it under the empty key, so
+                    // "id=c&" yields id = "c" and "" = "".
                     if (isEncoded)
                     {
                         result[MyUrlDeCode(key, encoding)] = MyUrlDeCode(value, encoding);
@@ -2795,7 +2795,7 @@ namespace ZBTools.BLL
                     }
                     //这个判断主要是为了处理这种类型的字符 &id=c&
                     if (i == length - 1 && queryString[i] == '&')
-                        result[key] = string.Empty;
+                        result[string.Empty] = string.Empty;
                 }
             }
             return result;
@@ -2819,11 +2819,10 @@ namespace ZBTools.BLL
                 //先假设str是utf8编码的字符串
                 Encoding utf8 = Encoding.UTF8;
                 // Guessing the encoding: decode the upper-cased text as UTF-8, encode it again and
-                // compare the result with the original str. Because str itself is compared, the
-                // check can only pass when str is already upper-case, escapes and letters alike.
-                // Otherwise GB2312 is used, which decodes plain ASCII the same way.
+                // compare the result with the upper-cased str, so letters and escapes of either
+                // case pass. Otherwise GB2312 is used, which decodes plain ASCII the same way.
                 string tempStr = HttpUtility.UrlDecode(str.ToUpper(), utf8);
-                if (str == HttpUtility.UrlEncode(tempStr, utf8).ToUpper())
+                if (str.ToUpper() == HttpUtility.UrlEncode(tempStr, utf8).ToUpper())
                     encoding = Encoding.UTF8;
                 else
                     encoding = Encoding.GetEncoding("gb2312");
@@ -3411,9 +3410,14 @@ namespace ZBTools.BLL
             {
                 bSelectOne = true;
             }
+            strTMP = CommonBLL.GetValue(arrNameTotal, arrValueTotal, "评分标准评标基准价计算方法四");
+            if (0 == strTMP.CompareTo("1"))
+            {
+                bSelectOne = true;
+            }
 
             // bSelectOne is not reset between the method checks, so any one of methods one to
-            // three satisfies it.
+            // four satisfies it.
             if (!bSelectOne)
             {
                 ArrName.Add("第三章 评标办法");

@@ -27,6 +27,7 @@ namespace Aspose.Words
     /// </summary>
     public enum Underline
     {
+        None,
         Single
     }
 
