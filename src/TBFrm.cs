@@ -49,9 +49,9 @@ namespace ZBTools
         HtmlDocument g_htmlDoc = null;
 
         /// <summary>
-        /// 关闭按钮
+        /// 页面命令按钮ACAD_Btn
         /// </summary>
-        HtmlElement g_WebBtnClose = null;
+        HtmlElement g_WebAcadBtn = null;
 
         /// <summary>
         /// ACAD命令文本框
@@ -109,7 +109,7 @@ namespace ZBTools
         private bool g_bSaveAsPdf = true;
 
         /// <summary>
-        /// 打开的杀毒报告
+        /// 已记下的Word进程（等待、结束新Word进程时不动它们）
         /// </summary>
         ArrayList g_ArrMarkWordApp = new ArrayList();
 
@@ -146,9 +146,9 @@ namespace ZBTools
 
         string g_strDbClickPrj = string.Empty;
         /// <summary>
-        /// 双击xbf打开主窗体
+        /// 双击YMTF打开主窗体
         /// </summary>
-        /// <param name="strPrj">xbf文件</param>
+        /// <param name="strPrj">YMTF文件</param>
         public TBFrm(string strPrj)
         {
             InitializeComponent();
@@ -332,28 +332,26 @@ namespace ZBTools
                     string strZBPath = Path.Combine(currentProject.TempDir, "ZBFile");
                     DirectoryInfo dirInfo = new DirectoryInfo(strZBPath);
                     // 拷贝JDZF文件
-                    FileInfo[] faPDF = dirInfo.GetFiles("*.JDZF");
-                    if (null != faPDF && faPDF.Length > 0)
+                    FileInfo[] faFiles = dirInfo.GetFiles("*.JDZF");
+                    if (null != faFiles && faFiles.Length > 0)
                     {
-                        foreach (FileInfo fi in faPDF)
+                        foreach (FileInfo fi in faFiles)
                         {
-                            FileInfo fiPDF = fi;
-                            strCopyFile = Path.Combine(strPath.ToString(), fiPDF.Name);
+                            strCopyFile = Path.Combine(strPath.ToString(), fi.Name);
                             if (File.Exists(strCopyFile)) File.Delete(strCopyFile);
-                            File.Copy(fiPDF.FullName, strCopyFile);
+                            File.Copy(fi.FullName, strCopyFile);
                         }
                     }
 
                     // 拷贝JDCF文件
-                    faPDF = dirInfo.GetFiles("*.JDCF");
-                    if (null != faPDF && faPDF.Length > 0)
+                    faFiles = dirInfo.GetFiles("*.JDCF");
+                    if (null != faFiles && faFiles.Length > 0)
                     {
-                        foreach (FileInfo fi in faPDF)
+                        foreach (FileInfo fi in faFiles)
                         {
-                            FileInfo fiPDF = fi;
-                            strCopyFile = Path.Combine(strPath.ToString(), fiPDF.Name);
+                            strCopyFile = Path.Combine(strPath.ToString(), fi.Name);
                             if (File.Exists(strCopyFile)) File.Delete(strCopyFile);
-                            File.Copy(fiPDF.FullName, strCopyFile);
+                            File.Copy(fi.FullName, strCopyFile);
                         }
                     }
                     #endregion
@@ -560,7 +558,7 @@ namespace ZBTools
             // 设置界面上的控件状态
             this.SetControlState(false);
 
-            /// 双击xbf打开工程的时候
+            /// 双击YMTF打开工程的时候
             if (!string.IsNullOrEmpty(g_strDbClickPrj))
             {
                 // A project passed on the command line is opened before the start page is loaded.
@@ -807,9 +805,9 @@ namespace ZBTools
 
         #region 自定义方法
         /// <summary>
-        /// 用户点击了网页中的退出按钮
+        /// 用户点击了网页中的命令按钮ACAD_Btn
         /// </summary>
-        private void HtmlBtnClose_Click(object sender, HtmlElementEventArgs Args)
+        private void HtmlAcadBtn_Click(object sender, HtmlElementEventArgs Args)
         {
             g_htmlDoc = WebMain.Document;
             string url;
@@ -937,17 +935,15 @@ namespace ZBTools
 
             // 统一获取页面ACAD_Btn
             HtmlElement objBtn = g_htmlDoc.All["ACAD_Btn"];
-            if (null == objBtn)
-                objBtn = null;
 
             // Equals against the last button seen makes sure each page's button is hooked only
             // once. A new page gives a new element, which is hooked again and given fresh data.
-            if (null != objBtn && !(objBtn.Equals(g_WebBtnClose)))
+            if (null != objBtn && !(objBtn.Equals(g_WebAcadBtn)))
             {
                 // 记录按钮
-                g_WebBtnClose = objBtn;
+                g_WebAcadBtn = objBtn;
                 // 捕获用户点击按钮事件
-                objBtn.Click += new HtmlElementEventHandler(this.HtmlBtnClose_Click);
+                objBtn.Click += new HtmlElementEventHandler(this.HtmlAcadBtn_Click);
                 // 设置按钮值
                 objBtn.SetAttribute("value", "ACAD_Btn_Catch");
                 // 得到输出值
