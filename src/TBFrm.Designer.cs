@@ -51,7 +51,7 @@ namespace ZBTools
 
             public int[] times;
 
-            public bool flag;
+            public bool bSuccess;
 
             public TBFrm form;
 
@@ -65,7 +65,7 @@ namespace ZBTools
                 fpb.MinValue = 0;
                 fpb.CurrentValue = 0;
                 Thread.Sleep(100);
-                this.flag = this.form.tbBll.generateTBFile(this.arrName1, this.arrValue1, this.form.currentProject, this.times);
+                this.bSuccess = this.form.tbBll.generateTBFile(this.arrName1, this.arrValue1, this.form.currentProject, this.times);
                 fpb.Info = "正在生成标书......";
                 for (int i = 0; i < 100; i++)
                 {

@@ -443,7 +443,7 @@ namespace ZBTools
             frmProgress = new FrmProgressBar();
             frmProgress.Work = state.Run;
             result = frmProgress.ShowDialog(this);
-            if (result == DialogResult.OK && state.flag)
+            if (result == DialogResult.OK && state.bSuccess)
             {
                 SetValueByDisplayName("投标文件是否已生成", "1");
                 SaveProject(false);

@@ -25,8 +25,8 @@ namespace ZBTools
     /// 获取企业资料库出错时的通知
     /// </summary>
     /// <param name="message">错误原因</param>
-    /// <param name="flag">是否成功</param>
-    public delegate void StarterEventHandler(string message, bool flag);
+    /// <param name="success">是否成功</param>
+    public delegate void StarterEventHandler(string message, bool success);
 
     /// <summary>
     /// 在进度条对话框的后台线程上获取加密锁的企业资料库数据，并保存到工程的显示值中
