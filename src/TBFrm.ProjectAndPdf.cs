@@ -40,8 +40,7 @@ namespace ZBTools
             this.Text = "博远投标工具";
             g_strXmlPrj = new XmlDocument();
             SetControlState(false);
-            bool flag = tbBll.loadZBFile(currentProject.TempDir, zbFileName, ref zbNameArr, ref zbValueArr);
-            if (!flag)
+            if (!tbBll.loadZBFile(currentProject.TempDir, zbFileName, ref zbNameArr, ref zbValueArr))
             {
                 MessageBox.Show("加载招标文件失败，请先关闭本系统，然后再重新创建投标工程文件！");
             }
@@ -57,7 +56,7 @@ namespace ZBTools
 
             SaveProject(true);
             InitTBFileTree();
-            ((NavElement)(navBarCtrl_Left.Groups[0].ItemLinks[0].Item)).Appearance.ForeColor =Color.Green;
+            navBarCtrl_Left.Groups[0].ItemLinks[0].Item.Appearance.ForeColor =Color.Green;
             navBarGroupZB.Expanded = true;
             OnNavigate("招标文件基本信息.html");
             this.Text = string.Format("新建投标项目 {0}- 博远投标工具",
@@ -173,8 +172,8 @@ namespace ZBTools
                 MessageBox.Show("另存工程失败！");
                 return;
             }
-            var destFilePath = Path.Combine(currentProject.ProjectDir,Path.GetFileNameWithoutExtension(currentProject.ProjectName)+".YMTF");
-            File.Copy(destFilePath,saveDlg.FileName, true);
+            var srcFilePath = Path.Combine(currentProject.ProjectDir,Path.GetFileNameWithoutExtension(currentProject.ProjectName)+".YMTF");
+            File.Copy(srcFilePath,saveDlg.FileName, true);
             MessageBox.Show("另存工程成功！");
         }
 
@@ -793,7 +792,7 @@ namespace ZBTools
 
         private void OnSignPDF(string strPdf)
         {
-            var bFlag = false;
+            var bSignChanged = false;
 
             if (string.IsNullOrEmpty(strPdf))
                 return;
@@ -812,9 +811,9 @@ namespace ZBTools
                 if (!HasPackFile(strPdf))
                     AddPackFile(strPdf);
                 SetPackFileSign(strPdf, curSigned);
-                bFlag = true;
+                bSignChanged = true;
             }
-            if (bFlag)
+            if (bSignChanged)
             {
                 OnInitPdfPage();
             }
@@ -827,11 +826,11 @@ namespace ZBTools
         {
             if (string.IsNullOrEmpty(strPdf))
                 return;
-            var strWordSavePath = GetPdfSavePath(strPdf);
-            if (File.Exists(strWordSavePath))
+            var strPdfSavePath = GetPdfSavePath(strPdf);
+            if (File.Exists(strPdfSavePath))
             {
                 FrmSign form = new FrmSign();
-                form.SetViewOnlyPdf(strWordSavePath);
+                form.SetViewOnlyPdf(strPdfSavePath);
                 form.ShowDialog(this);
             }
         }
@@ -840,11 +839,11 @@ namespace ZBTools
         {
             if (string.IsNullOrEmpty(strPdf))
                 return;
-            var strWordSavePath = GetPdfSavePath(strPdf);
-            if (File.Exists(strWordSavePath))
+            var strPdfSavePath = GetPdfSavePath(strPdf);
+            if (File.Exists(strPdfSavePath))
             {
-                File.Delete(strWordSavePath);
-                RemovePackFile(strWordSavePath);
+                File.Delete(strPdfSavePath);
+                RemovePackFile(strPdfSavePath);
             }
         }
 

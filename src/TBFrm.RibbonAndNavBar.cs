@@ -42,8 +42,8 @@ namespace ZBTools
             ArrayList alSkip = GetSkipValidate(ref arrXmlName, ref arrXmlValue);
 
             // 验证web页面
-            string strWebRoot = Path.GetDirectoryName(Application.ExecutablePath);
-            string strDest = Path.Combine(strWebRoot, "wwwroot\\jl\\tb");
+            string strAppDir = Path.GetDirectoryName(Application.ExecutablePath);
+            string strDest = Path.Combine(strAppDir, "wwwroot\\jl\\tb");
 
             // Every page in the project's file tree is checked against both the required and the
             // optional rules.
@@ -200,13 +200,13 @@ namespace ZBTools
 
                 // 解压答疑文件到工程答疑文件目录下
                 string strMsg = "";
-                bool b = tbBll.loadDYFile(currentProject.TempDir, filePath, ref zbNameArr, ref zbValueArr, ref strMsg);
+                bool bLoaded = tbBll.loadDYFile(currentProject.TempDir, filePath, ref zbNameArr, ref zbValueArr, ref strMsg);
                 // On failure, the copy placed in ZBFile is removed so the next import starts from
                 // a clean state.
-                if (!b)
+                if (!bLoaded)
                 {
-                    string temp = Path.Combine(currentProject.TempDir, "ZBFile\\" + Path.GetFileName(filePath));
-                    if (File.Exists(temp)) File.Delete(temp);
+                    string strDYCopy = Path.Combine(currentProject.TempDir, "ZBFile\\" + Path.GetFileName(filePath));
+                    if (File.Exists(strDYCopy)) File.Delete(strDYCopy);
                     if (!string.IsNullOrEmpty(strMsg)) strMsg += Environment.NewLine;
                     MessageBox.Show(strMsg + "加载答疑文件失败，重新导入答疑文件！");
                 }
@@ -281,7 +281,7 @@ namespace ZBTools
                 MessageBox.Show("导出失败！");
                 return;
             }
-            // 投标书——正本PDF
+            // 招标文件——正本PDF
             XmlNode zhengben = root.SelectSingleNode("BiaoShu/ZBFileTender/ZBFile[@TenderLx=1]");
             if(zhengben == null){
                 MessageBox.Show("导出失败！");
@@ -296,13 +296,13 @@ namespace ZBTools
             // Throws if the file named in the XML is not present in ZBFile.
             File.Copy(strSrcPath, strNewSavePath);
 
-            // 投标文件——正本PDF
-            XmlNode zpenBenPDF = root.SelectSingleNode("BiaoShu/ZBFileTender/ZBFile[@TenderLx=8]");
-            if(zpenBenPDF != null){
-                strNewSavePath = strSavePath + "\\" + zpenBenPDF.Attributes["TenderName"].Value;
+            // 答疑说明文件PDF
+            XmlNode dayiPDF = root.SelectSingleNode("BiaoShu/ZBFileTender/ZBFile[@TenderLx=8]");
+            if(dayiPDF != null){
+                strNewSavePath = strSavePath + "\\" + dayiPDF.Attributes["TenderName"].Value;
                 if (File.Exists(strNewSavePath)) File.Delete(strNewSavePath);
                 
-                strSrcPath = Path.Combine(currentProject.TempDir, "ZBFile\\" + zpenBenPDF.Attributes["TenderName"].Value);
+                strSrcPath = Path.Combine(currentProject.TempDir, "ZBFile\\" + dayiPDF.Attributes["TenderName"].Value);
                 File.Copy(strSrcPath, strNewSavePath);
             }
             MessageBox.Show("导出PDF文件成功！");
@@ -374,7 +374,7 @@ namespace ZBTools
             WebMain.Navigate(strDest);            
         }
 
-        private void ExportTbPDF(string text)
+        private void ExportTbPDF(string strPdfNames)
         {
             saveDlg.Filter = "PDF文件(*.pdf)|*.pdf";
 
@@ -384,7 +384,7 @@ namespace ZBTools
             try
             {
                 // File names arrive separated by '|'. Each is looked up to find its saved PDF.
-                string[] strPath = text.Split('|');
+                string[] strPath = strPdfNames.Split('|');
                 if (strPath != null && strPath.Length > 0)
                 {
                     int iCount = 0;
@@ -644,20 +644,20 @@ namespace ZBTools
 
             saveDlg.Filter = "文件(*.*)|*.*";
             if (DialogResult.OK != folderDialog.ShowDialog()) return;
-            string temp = folderDialog.SelectedPath;
+            string strDstDir = folderDialog.SelectedPath;
             // Files go into a subfolder named by dir, which is created when needed. The folder is
             // opened when copying finishes.
-            temp = Path.Combine(temp, dir);
-            if(!Directory.Exists(temp))  Directory.CreateDirectory(temp);
+            strDstDir = Path.Combine(strDstDir, dir);
+            if(!Directory.Exists(strDstDir))  Directory.CreateDirectory(strDstDir);
             
             foreach (FileInfo file in files)
             {
-                string strNewSavePath = Path.Combine(temp, file.Name);
+                string strNewSavePath = Path.Combine(strDstDir, file.Name);
                 if (File.Exists(strNewSavePath)) File.Delete(strNewSavePath);
                 File.Copy(file.FullName, strNewSavePath);
             }
             MessageBox.Show("导出投标PDF文件成功！");
-            System.Diagnostics.Process.Start(temp);
+            System.Diagnostics.Process.Start(strDstDir);
         }
 
         private void baseInfo_LinkClicked(object sender, NavBarLinkEventArgs e)
