@@ -27,9 +27,9 @@ namespace ZBTools.BLL
         /// <param name="navBarGroupTBFile"></param>
         public void BindTBFileTree(TreeView tbTree, string xmlTemplatePath, bool isLianheti, string strTbbjbType, NavBarGroup navBarGroupTBFile, ProjectModel currentProject)
         {
-            XmlDataDocument skin = new XmlDataDocument();
-            skin.Load(xmlTemplatePath);
-            XmlNodeList list = skin.SelectNodes("lantenia/filetree/item");
+            XmlDataDocument templateDoc = new XmlDataDocument();
+            templateDoc.Load(xmlTemplatePath);
+            XmlNodeList list = templateDoc.SelectNodes("lantenia/filetree/item");
             if (list == null || list.Count == 0) return;
             tbTree.Nodes.Clear();
             TreeNode node = null;
@@ -183,8 +183,8 @@ namespace ZBTools.BLL
                 else
                 {
                     string selectedText = Path.GetFileNameWithoutExtension(parentNode.Name);
-                    string selectedText2 = parentNode.Text;
-                    if (!string.IsNullOrEmpty(selectedText) && (selectedText.IndexOf(url) >= 0 || url.IndexOf(selectedText) >= 0 || url.IndexOf(selectedText2) >= 0))
+                    string nodeText = parentNode.Text;
+                    if (!string.IsNullOrEmpty(selectedText) && (selectedText.IndexOf(url) >= 0 || url.IndexOf(selectedText) >= 0 || url.IndexOf(nodeText) >= 0))
                     {
                         tbTree.SelectedNode = parentNode;
                         break;
@@ -210,7 +210,7 @@ namespace ZBTools.BLL
             XmlNodeList nodes = root.SelectNodes("ITEM");
             if (nodes != null && nodes.Count > 0)
             {
-                List<string> jsonStaff = new List<string>();
+                List<string> jsonItems = new List<string>();
                 foreach (XmlNode node in nodes)
                 {
                     string json = JsonConvert.SerializeXmlNode(node);
@@ -221,10 +221,10 @@ namespace ZBTools.BLL
                         json = json.Replace("\"@", "\"");
                     }
 
-                    jsonStaff.Add(json);
+                    jsonItems.Add(json);
                 }
 
-                returnValue = "[" + string.Join(",", jsonStaff.ToArray()) + "]";
+                returnValue = "[" + string.Join(",", jsonItems.ToArray()) + "]";
             }
 
             return returnValue;
@@ -289,13 +289,13 @@ namespace ZBTools.BLL
                 xmldoc.Load(xmlPath);
                 XmlNode root = xmldoc.DocumentElement;
 
-                XmlElement xmlRoot = null;
-                xmlRoot = xmldoc.CreateElement("ITEM");
-                xmlRoot.SetAttribute("ProjectName", model.ProjectName);
-                xmlRoot.SetAttribute("ProjectPath", model.ProjectPath.Replace("\\", "\\\\"));
-                xmlRoot.SetAttribute("LastTime", DateTime.Now.ToString("yyyy年MM月dd日HH:mm:ss"));              
+                XmlElement itemElem = null;
+                itemElem = xmldoc.CreateElement("ITEM");
+                itemElem.SetAttribute("ProjectName", model.ProjectName);
+                itemElem.SetAttribute("ProjectPath", model.ProjectPath.Replace("\\", "\\\\"));
+                itemElem.SetAttribute("LastTime", DateTime.Now.ToString("yyyy年MM月dd日HH:mm:ss"));              
 
-                XmlNode node = xmldoc.DocumentElement.PrependChild(xmlRoot);
+                XmlNode node = xmldoc.DocumentElement.PrependChild(itemElem);
 
                 xmldoc.Save(xmlPath);
                 returnValue = true;
@@ -322,11 +322,11 @@ namespace ZBTools.BLL
                 xmldoc.Load(xmlPath);
                 XmlNode root = xmldoc.DocumentElement;
 
-                string path2 = model.ProjectPath;
-                XmlNode node = root.SelectSingleNode("ITEM[@ProjectPath=\"" + path2 + "\"]");
+                string projectPath = model.ProjectPath;
+                XmlNode node = root.SelectSingleNode("ITEM[@ProjectPath=\"" + projectPath + "\"]");
                 if (node == null)
                 {
-                    node = root.SelectSingleNode("ITEM[@ProjectPath=\"" + path2.Replace("\\","\\\\") + "\"]");
+                    node = root.SelectSingleNode("ITEM[@ProjectPath=\"" + projectPath.Replace("\\","\\\\") + "\"]");
                 }
                 if (node != null)
                 {
@@ -870,8 +870,7 @@ namespace ZBTools.BLL
                 {
                     oldJsonNode=oldNode;
                     //遍历node属性
-                    string xStr = GetSingleNodeText(oldNode, "isSelect");
-                    returnValue = xStr == "true" ? true : false;
+                    returnValue = GetSingleNodeText(oldNode, "isSelect") == "true" ? true : false;
                     if (returnValue)
                     {
                         oldJsonType.Add("remark");
@@ -935,8 +934,7 @@ namespace ZBTools.BLL
             //遍历node属性
             if (GetSingleNodeText(node, "RowGuid") == GetSingleNodeText(oldJsonNode, "RowGuid"))
             {
-                string xStr = GetSingleNodeText(oldJsonNode, "isZongjian");
-                returnValue = xStr == "true" ? true : false;
+                returnValue = GetSingleNodeText(oldJsonNode, "isZongjian") == "true" ? true : false;
             }
             return returnValue;
         }
@@ -946,26 +944,26 @@ namespace ZBTools.BLL
             if (oldJsonNode == null) return false;
 
             bool returnValue = false;
-            string attachName = "";
+            string zsElementName = "";
             switch (zsType)
             {
                 case "ZJJLZcInFoList":
                 case "JLPZInFo":
-                    attachName = "JLZigeZS";
+                    zsElementName = "JLZigeZS";
                     break;
                 case "ZJZhiYeInFo":
                 case "JLZhiYeInFo":
-                    attachName = "QTZhiYeInFo";
+                    zsElementName = "QTZhiYeInFo";
                     break;
                 case "ZJGWInFoList":
                 case "JLGWInFo":
-                    attachName = "GangweiZS";
+                    zsElementName = "GangweiZS";
                     break;
                 default:
                     break;
             }
 
-            XmlNodeList zsList = oldJsonNode.SelectNodes(attachName);
+            XmlNodeList zsList = oldJsonNode.SelectNodes(zsElementName);
             if (zsList == null) return false;
 
             foreach (XmlNode oldNode in zsList)
@@ -974,8 +972,7 @@ namespace ZBTools.BLL
                     GetSingleNodeText(zsNode, "FaZhengDate") == GetSingleNodeText(oldNode, "FaZhengDate"))
                 {
                     //遍历node属性
-                    string xStr = GetSingleNodeText(oldNode, "isSelect");
-                    returnValue = xStr == "true" ? true : false;
+                    returnValue = GetSingleNodeText(oldNode, "isSelect") == "true" ? true : false;
 
                     break;
                 }
@@ -1006,10 +1003,10 @@ namespace ZBTools.BLL
                 string rowId = attach.SelectSingleNode("Row_ID").InnerText;
                 if (Array.IndexOf(types, typeName) < 0)
                 {
-                    string typeName2 = typeName.Substring(0, 2);
-                    if (zlNames.IndexOf(typeName2) < 0)
+                    string typePrefix = typeName.Substring(0, 2);
+                    if (zlNames.IndexOf(typePrefix) < 0)
                     {
-                        zlNames.Add(typeName2);
+                        zlNames.Add(typePrefix);
                         zlLinks.Add("");
                     }
                 }
@@ -1349,8 +1346,8 @@ namespace ZBTools.BLL
                 string certPem = UsbKeyBLL.GetSignCertContent(axCryptoAgent);
 
                 string saveFileName = filename[i] + ".pdf";
-                string path2 = Path.Combine(model.TempDir + "\\BiaoShu", saveFileName);
-                if (!File.Exists(path2))
+                string pdfPath = Path.Combine(model.TempDir + "\\BiaoShu", saveFileName);
+                if (!File.Exists(pdfPath))
                 {
                     continue;
                 }
@@ -1362,9 +1359,9 @@ namespace ZBTools.BLL
                 ele_vipboot.SetAttribute("TBFileLx", filectlgs[i]);
                 ele_vipboot.SetAttribute("FileType", "1");
                 ele_vipboot.SetAttribute("FileCatalog", "1." + filectlgs[i]);
-                ele_vipboot.SetAttribute("FileSignature", UsbKeyBLL.GetFileSignature(path2, axCryptoAgent, certPem));
+                ele_vipboot.SetAttribute("FileSignature", UsbKeyBLL.GetFileSignature(pdfPath, axCryptoAgent, certPem));
                 ele_vipboot.SetAttribute("PbSignatureKey", certPem);
-                ele_vipboot.SetAttribute("Ehash", CommonBLL.GetFileSHA1Hash(path2));
+                ele_vipboot.SetAttribute("Ehash", CommonBLL.GetFileSHA1Hash(pdfPath));
                 parentElement.AppendChild(ele_vipboot);
             }
         }
@@ -1382,19 +1379,19 @@ namespace ZBTools.BLL
                     File.Delete(retFilePath);
                 }
 
-                string filename2 = filename;
+                string sourceFileName = filename;
                 if (filename == "投标函.pdf")
                 {
-                    filename2 = "投标函及投标函附录.pdf";
+                    sourceFileName = "投标函及投标函附录.pdf";
                 }
                 else if (filename == "技术标文件.pdf")
                 {
-                    filename2 = "技术建议书.pdf";
+                    sourceFileName = "技术建议书.pdf";
                 }
 
-                if(filename2!="")
+                if(sourceFileName!="")
                 {
-                    string sourceFile = Path.Combine(model.TempDir, @"BiaoShu1\" + filename2);
+                    string sourceFile = Path.Combine(model.TempDir, @"BiaoShu1\" + sourceFileName);
                     if (File.Exists(sourceFile))
                     {
                         File.Copy(sourceFile, retFilePath);
@@ -1606,12 +1603,12 @@ namespace ZBTools.BLL
 
 
             string pMachineKey = CommonBLL.getMachineKey();
-            string m_strProjectPath = model.TempDir;
+            string m_strTempDir = model.TempDir;
             CryptoKitLib.CryptoAgent axCryptoAgent = null;
             string pFilePathHtml = "";
-            string m_strZipPath = m_strProjectPath + "\\tb.zip";
+            string m_strZipPath = m_strTempDir + "\\tb.zip";
 
-            if (!zipTBFile(m_strProjectPath, model.ProjectDir, m_strZipPath))
+            if (!zipTBFile(m_strTempDir, model.ProjectDir, m_strZipPath))
                 return false;
 
             XmlDocument tbEnvelopDoc;
@@ -1619,7 +1616,7 @@ namespace ZBTools.BLL
             XmlElement rootTB;
             XmlElement childTB;
             string tbSignData;
-            string pFilePathHtmlSignature;
+            string cryptograph;
             string backEncrypt;
             string pFilePathEnc;
             XmlTextWriter nWriter;
@@ -1654,14 +1651,14 @@ namespace ZBTools.BLL
                 //招标人的加密公钥
                 string ZBREncryptPublicKey = CommonBLL.GetValue(arrName, arrValue, "招标人公钥");
 
-                backEncrypt = RSAEncrypt(m_strZipPath, m_strProjectPath, time, ZBREncryptPublicKey);
+                backEncrypt = RSAEncrypt(m_strZipPath, m_strTempDir, time, ZBREncryptPublicKey);
 
                 pFilePathEnc = m_strZipPath + ".enc";
 
                 childTB = tbEnvelopDoc.CreateElement("", "Cryptograph", "");
-                pFilePathHtmlSignature = "";
-                string strEncHash = CommonBLL.GetEncSHA1Hash(pFilePathEnc, out pFilePathHtmlSignature);
-                childTB.InnerText = pFilePathHtmlSignature;
+                cryptograph = "";
+                string strEncHash = CommonBLL.GetEncSHA1Hash(pFilePathEnc, out cryptograph);
+                childTB.InnerText = cryptograph;
                 rootTB.AppendChild(childTB);
 
                 childTB = tbEnvelopDoc.CreateElement("", "TBFileDigitalSignal", "");
@@ -1722,12 +1719,12 @@ namespace ZBTools.BLL
                 rootTB.AppendChild(childTB);
 
                 string fileExt = ".JDTF";
-                string pQd2filePath = model.ProjectDir + "\\" + Path.GetFileNameWithoutExtension(model.ProjectName) + fileExt;
+                string jdtfFilePath = model.ProjectDir + "\\" + Path.GetFileNameWithoutExtension(model.ProjectName) + fileExt;
 
-                if (File.Exists(pQd2filePath))
-                    File.Delete(pQd2filePath);
+                if (File.Exists(jdtfFilePath))
+                    File.Delete(jdtfFilePath);
 
-                using (nWriter = new XmlTextWriter(pQd2filePath, null))
+                using (nWriter = new XmlTextWriter(jdtfFilePath, null))
                 {
                     nWriter.Formatting = System.Xml.Formatting.None;
                     tbEnvelopDoc.Save(nWriter);
@@ -1736,7 +1733,7 @@ namespace ZBTools.BLL
                 if (time == 2)
                 {
                     //拷贝一份
-                    string strFile = pQd2filePath.Substring(0, pQd2filePath.LastIndexOf(".JDTF")) + ".nJDTF";
+                    string strFile = jdtfFilePath.Substring(0, jdtfFilePath.LastIndexOf(".JDTF")) + ".nJDTF";
                     if (File.Exists(strFile))
                         File.Delete(strFile);
                     File.Copy(m_strZipPath, strFile);
@@ -1790,8 +1787,7 @@ namespace ZBTools.BLL
             }
             if (times == 2)
             {
-                string retFilePath = "";
-                return retFilePath;
+                return "";
             }
             else
             {
@@ -1804,11 +1800,11 @@ namespace ZBTools.BLL
         /// <summary>
         /// 压缩电子标书
         /// </summary>
-        /// <param name="m_strProjectPath"></param>
+        /// <param name="m_strTempDir"></param>
         /// <param name="strRootDir"></param>
         /// <param name="strZipPath"></param>
         /// <returns></returns>
-        public bool zipTBFile(string m_strProjectPath, string strRootDir, string strZipPath)
+        public bool zipTBFile(string m_strTempDir, string strRootDir, string strZipPath)
         {
             if (File.Exists(strZipPath))
             {
@@ -1817,13 +1813,13 @@ namespace ZBTools.BLL
 
             ArrayList fi = new ArrayList();
 
-            fi.Add(m_strProjectPath + "\\TB.xml");
-            string[] files = CommonBLL.GetFiles(m_strProjectPath + "\\BiaoShu");
+            fi.Add(m_strTempDir + "\\TB.xml");
+            string[] files = CommonBLL.GetFiles(m_strTempDir + "\\BiaoShu");
             fi.AddRange(files);
-            string[] files2 = CommonBLL.GetFiles(m_strProjectPath + "\\JingJiBiao");
+            string[] files2 = CommonBLL.GetFiles(m_strTempDir + "\\JingJiBiao");
             fi.AddRange(files2);
 
-            CommonBLL.zipFile(fi, m_strProjectPath, strZipPath);
+            CommonBLL.zipFile(fi, m_strTempDir, strZipPath);
 
             return true;
         }
@@ -1864,9 +1860,7 @@ namespace ZBTools.BLL
             if (string.IsNullOrEmpty(json)) json = "[]";
 
             json = "{\"root\":{\"Rows\":" + json + "}}";
-            XmlDocument xmlDoc = JsonConvert.DeserializeXmlNode(json);
-
-            return xmlDoc;
+            return JsonConvert.DeserializeXmlNode(json);
         }
 
         #endregion        
@@ -2131,8 +2125,7 @@ namespace ZBTools.BLL
         public bool IsZBHasJJBFile(ProjectModel model)
         {
             string saveFilePath = Path.Combine(model.TempDir, "QDFile\\zb.enzf");
-            bool returnValue = File.Exists(saveFilePath);
-            return returnValue;
+            return File.Exists(saveFilePath);
         }
 
         public string GetTBQdTbzj(ProjectModel model)
@@ -2555,8 +2548,7 @@ namespace ZBTools.BLL
                 }
             }
 
-            string json = JsonConvert.SerializeObject(table);
-            return json;
+            return JsonConvert.SerializeObject(table);
         }
 
         /// <summary>
@@ -2619,13 +2611,13 @@ namespace ZBTools.BLL
                     continue;
                 }
 
-                string path2 = Path.Combine(model.TempDir, @"BiaoShu1\" + reqFile);
-                if (!File.Exists(path2))
+                string pdfPath = Path.Combine(model.TempDir, @"BiaoShu1\" + reqFile);
+                if (!File.Exists(pdfPath))
                 {
                     const string errorTypeWarn1 = "警告";
-                    string fileName2 = Path.GetFileNameWithoutExtension(reqFile);
-                    ArrName.Add(fileName2);
-                    ArrUrl.Add("up.html?nodeText=" + fileName2);
+                    string fileName = Path.GetFileNameWithoutExtension(reqFile);
+                    ArrName.Add(fileName);
+                    ArrUrl.Add("up.html?nodeText=" + fileName);
                     ArrError.Add("1");
                     ArrType.Add(errorTypeWarn1);
                     ArrContent.Add("未上传附件！");
@@ -2637,8 +2629,7 @@ namespace ZBTools.BLL
                                                 "拟投入的设施与设备表,设施设备"};
             foreach (string jsonName in jsonNamesAll)
             {
-                string jsonType = jsonName;
-                string[] jsonArr = jsonType.Split(',');
+                string[] jsonArr = jsonName.Split(',');
                 string inputValue = jsonArr[0];
                 string pageValue = jsonArr[1];
 
@@ -2656,8 +2647,7 @@ namespace ZBTools.BLL
             string[] jsonNameSpecial = new string[] { "监理人员表,项目总监", "监理人员表,项目监理" };
             foreach (string jsonName in jsonNameSpecial)
             {
-                string jsonType = jsonName;
-                string[] jsonArr = jsonType.Split(',');
+                string[] jsonArr = jsonName.Split(',');
                 string inputValue = jsonArr[0];
                 string pageValue = jsonArr[1];
 
@@ -2729,7 +2719,7 @@ namespace ZBTools.BLL
                         continue;
                     }
 
-                    string path2 = Path.Combine(model.TempDir, node.Attributes["pdf"].Value);
+                    string pdfPath = Path.Combine(model.TempDir, node.Attributes["pdf"].Value);
 
                     string isUploadFile = "";
                     if (node.Attributes["up"] != null)
@@ -2737,37 +2727,37 @@ namespace ZBTools.BLL
                         isUploadFile = node.Attributes["up"].Value;
                     }
 
-                    if (isUploadFile == "1" && !File.Exists(path2))
+                    if (isUploadFile == "1" && !File.Exists(pdfPath))
                     {
-                        string fileName2 = Path.GetFileNameWithoutExtension(node.Attributes["name"].Value);
-                        if (!isValidPDF && fileName2 == "商务标文件")
+                        string fileName = Path.GetFileNameWithoutExtension(node.Attributes["name"].Value);
+                        if (!isValidPDF && fileName == "商务标文件")
                         {
                             continue;
                         }
                         string errorType = "警告";
-                        if (fileName2 == "技术建议书")
+                        if (fileName == "技术建议书")
                         {
                             errorType = "错误";
                         }
-                        ArrName.Add(fileName2);
-                        ArrUrl.Add("up.html?nodeText=" + fileName2);
+                        ArrName.Add(fileName);
+                        ArrUrl.Add("up.html?nodeText=" + fileName);
                         ArrError.Add("1");
                         ArrType.Add(errorType);
                         ArrContent.Add("未上传附件！");
                     }
                     else if (isValidPDF)
                     {
-                        string fileName2 = Path.GetFileNameWithoutExtension(node.Attributes["name"].Value);
+                        string fileName = Path.GetFileNameWithoutExtension(node.Attributes["name"].Value);
 
-                        if (fileName2 != "投标函及投标函附录" && fileName2 != "商务标文件" && fileName2 != "技术建议书")
+                        if (fileName != "投标函及投标函附录" && fileName != "商务标文件" && fileName != "技术建议书")
                         {
                             continue;
                         }
 
-                        if (!File.Exists(path2))
+                        if (!File.Exists(pdfPath))
                         {
-                            ArrName.Add(fileName2);
-                            ArrUrl.Add("pdf.html?nodeText=" + fileName2);
+                            ArrName.Add(fileName);
+                            ArrUrl.Add("pdf.html?nodeText=" + fileName);
                             ArrError.Add("1");
                             ArrType.Add("错误");
                             ArrContent.Add("未生成PDF文件！");
@@ -2778,12 +2768,12 @@ namespace ZBTools.BLL
                             if (isSignPdf == "1")
                             {
                                 int signPdfCount = 0;
-                                bool signed = IsSignPDF(path2, axPDF, ref signPdfCount);
+                                bool signed = IsSignPDF(pdfPath, axPDF, ref signPdfCount);
 
                                 if (!signed)
                                 {
-                                    ArrName.Add(fileName2);
-                                    ArrUrl.Add("pdf.html?nodeText=" + fileName2);
+                                    ArrName.Add(fileName);
+                                    ArrUrl.Add("pdf.html?nodeText=" + fileName);
                                     ArrError.Add("1");
                                     ArrType.Add("错误");
                                     ArrContent.Add("未进行签章！");
@@ -2795,16 +2785,16 @@ namespace ZBTools.BLL
                                     {
                                         if (minSignPdfCount == 2)
                                         {
-                                            ArrName.Add(fileName2);
-                                            ArrUrl.Add("pdf.html?nodeText=" + fileName2);
+                                            ArrName.Add(fileName);
+                                            ArrUrl.Add("pdf.html?nodeText=" + fileName);
                                             ArrError.Add("1");
                                             ArrType.Add("错误");
                                             ArrContent.Add("必须包含单位公章和法人章！");
                                         }
                                         else
                                         {
-                                            ArrName.Add(fileName2);
-                                            ArrUrl.Add("pdf.html?nodeText=" + fileName2);
+                                            ArrName.Add(fileName);
+                                            ArrUrl.Add("pdf.html?nodeText=" + fileName);
                                             ArrError.Add("1");
                                             ArrType.Add("错误");
                                             ArrContent.Add("签章个数不能少于<font color='red'>" + minSignPdfCount + "</font>个！");
