@@ -391,7 +391,7 @@ namespace ZBTools.BLL
         {
             // Builds the ZBInfo entries. Xh 1–31 are always written in a fixed order, and entries
             // from 32 on depend on the pricing and base-price options.
-            string preTime;
+            string strRYDCLX;
 
             #region 放xml
             XmlElement pZBInfo = pDoc.CreateElement("", "ZBInfo", "");
@@ -546,16 +546,16 @@ namespace ZBTools.BLL
             subEle.SetAttribute("BookMarkName", "需要人员到场类型");
             // Legal representative takes precedence: if both flags are "1", the value is "1". If
             // only the agent flag is "1", it is "0". If neither is set, an empty string is sent.
-            preTime = "";
+            strRYDCLX = "";
             if (0 == this.GetBiaoShuValue("投标人参加开标会人员委托代理人").CompareTo("1"))
             {
-                preTime = "0";
+                strRYDCLX = "0";
             }
             if (0 == this.GetBiaoShuValue("投标人参加开标会人员法定代表人").CompareTo("1"))
             {
-                preTime = "1";
+                strRYDCLX = "1";
             }
-            subEle.SetAttribute("MarkValue", preTime);
+            subEle.SetAttribute("MarkValue", strRYDCLX);
             pZBInfo.AppendChild(subEle);
             subEle = pDoc.CreateElement("", "ZBInfoMx", "");
             subEle.SetAttribute("Xh", "24");
@@ -584,44 +584,44 @@ namespace ZBTools.BLL
             pZBInfo.AppendChild(subEle);
             subEle = pDoc.CreateElement("", "ZBInfoMx", "");
             // Only the exact text "是" gives 1; every other value, empty included, gives 0.
-            string strTestNo = "1";
+            string strSFTJZBR = "1";
             if (0 == this.GetBiaoShuValue("是否授权评标委员会确定中标人").CompareTo("是"))
             {
-                strTestNo = "1";
+                strSFTJZBR = "1";
             }
             else
             {
-                strTestNo = "0";
+                strSFTJZBR = "0";
             }
             subEle.SetAttribute("Xh", "27");
             subEle.SetAttribute("BookMarkName", "是否推荐中标人");
-            subEle.SetAttribute("MarkValue", strTestNo);
+            subEle.SetAttribute("MarkValue", strSFTJZBR);
             pZBInfo.AppendChild(subEle);
             subEle = pDoc.CreateElement("", "ZBInfoMx", "");
             subEle.SetAttribute("Xh", "28");
             subEle.SetAttribute("BookMarkName", "投标文件组成");
-            string strTestTxt = string.Empty;
+            string strTBWJZC = string.Empty;
             // A full-width-comma list of bid file parts. Items 1–3, 5, 6, 9 and 20 are always
             // present, and the others are added when their flag is not "0". With every optional
             // flag off, the list is "1，2，3，5，6，9，20"; with only the union agreement and fixed rate
             // on, it is "1，2，3，4，5，6，7，9，20". A missing flag counts as on, because only "0" skips
             // an item.
-            strTestTxt = "1，2，3";
+            strTBWJZC = "1，2，3";
             if (0 == this.GetBiaoShuValue("投标文件组成联合体协议书").CompareTo("0"))
             {
             }
             else
             {
-                strTestTxt = strTestTxt + "，4";
+                strTBWJZC = strTBWJZC + "，4";
             }
-            strTestTxt = strTestTxt + "，5，6";
+            strTBWJZC = strTBWJZC + "，5，6";
             //投标报价表-固定费率要求
             if (0 == this.GetBiaoShuValue("投标文件组成投标报价表固定费率").CompareTo("0"))
             {
             }
             else
             {
-                strTestTxt = strTestTxt + "，7";
+                strTBWJZC = strTBWJZC + "，7";
             }
             //投标报价表-固定总价
             if (0 == this.GetBiaoShuValue("投标文件组成投标报价表固定总价").CompareTo("0"))
@@ -629,17 +629,17 @@ namespace ZBTools.BLL
             }
             else
             {
-                strTestTxt = strTestTxt + "，8";
+                strTBWJZC = strTBWJZC + "，8";
             }
 
-            strTestTxt = strTestTxt + "，9";
+            strTBWJZC = strTBWJZC + "，9";
 
             if (0 == this.GetBiaoShuValue("投标文件组成投标人基本情况").CompareTo("0"))
             {
             }
             else
             {
-                strTestTxt = strTestTxt + "，10";
+                strTBWJZC = strTBWJZC + "，10";
             }
             //财务信息
             if (0 == this.GetBiaoShuValue("投标文件组成投标人财务资信表").CompareTo("0"))
@@ -647,21 +647,21 @@ namespace ZBTools.BLL
             }
             else
             {
-                strTestTxt = strTestTxt + "，11";
+                strTBWJZC = strTBWJZC + "，11";
             }
             if (0 == this.GetBiaoShuValue("投标文件组成监理业绩表").CompareTo("0"))
             {
             }
             else
             {
-                strTestTxt = strTestTxt + "，12";
+                strTBWJZC = strTBWJZC + "，12";
             }
             if (0 == this.GetBiaoShuValue("投标文件组成监理项目部人员配备表").CompareTo("0"))
             {
             }
             else
             {
-                strTestTxt = strTestTxt + "，13";
+                strTBWJZC = strTBWJZC + "，13";
             }
             //投标文件组成监理项目管理部人员分工表
             if (0 == this.GetBiaoShuValue("投标文件组成监理项目管理部人员分工表").CompareTo("0"))
@@ -669,7 +669,7 @@ namespace ZBTools.BLL
             }
             else
             {
-                strTestTxt = strTestTxt + "，14";
+                strTBWJZC = strTBWJZC + "，14";
             }
             //投标文件组成监理项目管理部组织结构图
             if (0 == this.GetBiaoShuValue("投标文件组成监理项目管理部组织结构图").CompareTo("0"))
@@ -677,28 +677,28 @@ namespace ZBTools.BLL
             }
             else
             {
-                strTestTxt = strTestTxt + "，15";
+                strTBWJZC = strTBWJZC + "，15";
             }
             if (0 == this.GetBiaoShuValue("投标文件组成主要项目人员情况表").CompareTo("0"))
             {
             }
             else
             {
-                strTestTxt = strTestTxt + "，16";
+                strTBWJZC = strTBWJZC + "，16";
             }
             if (0 == this.GetBiaoShuValue("投标文件组成监理项目管理部人员情况统计表").CompareTo("0"))
             {
             }
             else
             {
-                strTestTxt = strTestTxt + "，17";
+                strTBWJZC = strTBWJZC + "，17";
             }
             if (0 == this.GetBiaoShuValue("投标文件组成拟投入现场的设备检测仪器").CompareTo("0"))
             {
             }
             else
             {
-                strTestTxt = strTestTxt + "，18";
+                strTBWJZC = strTBWJZC + "，18";
             }
             //信誉资料及附件
             if (0 == this.GetBiaoShuValue("投标文件组成信誉资料及附件").CompareTo("0"))
@@ -706,18 +706,18 @@ namespace ZBTools.BLL
             }
             else
             {
-                strTestTxt = strTestTxt + "，19";
+                strTBWJZC = strTBWJZC + "，19";
             }
-            strTestTxt = strTestTxt + "，20";
-            subEle.SetAttribute("MarkValue", strTestTxt);
+            strTBWJZC = strTBWJZC + "，20";
+            subEle.SetAttribute("MarkValue", strTBWJZC);
             pZBInfo.AppendChild(subEle);
             subEle = pDoc.CreateElement("", "ZBInfoMx", "");
             subEle.SetAttribute("Xh", "29");
             subEle.SetAttribute("BookMarkName", "监理大纲是否采用横向打分");
             subEle.SetAttribute("MarkValue", GetBiaoShuValue("监理大纲是否采用横向暗标评审"));
             pZBInfo.AppendChild(subEle);
-            decimal strKfL = 0;
-            decimal strZBZGJG = 0;
+            decimal decFL = 0;
+            decimal decGCGM = 0;
             string strMax = GetBiaoShuValue("投标报价最高限价");
             string strGCGM = GetBiaoShuValue("项目规模");
             // With fixed-rate pricing, 投标报价最高限价 holds a percentage and the cap is rate/100 × 项目规模
@@ -726,10 +726,9 @@ namespace ZBTools.BLL
             // non-numeric value makes decimal.Parse throw, and generation stops.
             if (0 == this.GetBiaoShuValue("投标文件组成投标报价表固定费率").CompareTo("1")) //固定费率比例
             {
-                strKfL = decimal.Parse(strMax) / 100;
-                strZBZGJG = decimal.Parse(strGCGM);
-                decimal ss = strKfL * strZBZGJG * 10000;
-                strMax = ss.ToString();
+                decFL = decimal.Parse(strMax) / 100;
+                decGCGM = decimal.Parse(strGCGM);
+                strMax = (decFL * decGCGM * 10000).ToString();
             }
             else
             {
@@ -755,8 +754,8 @@ namespace ZBTools.BLL
                 subEle.SetAttribute("BookMarkName", "最高费率限价");
                 // The same percentage written as a fraction: 2.5 becomes 0.025. This entry exists
                 // only under fixed-rate pricing, which is why the Xh values after it shift by one.
-                strKfL = decimal.Parse(GetBiaoShuValue("投标报价最高限价")) / 100;
-                subEle.SetAttribute("MarkValue", strKfL.ToString());
+                decFL = decimal.Parse(GetBiaoShuValue("投标报价最高限价")) / 100;
+                subEle.SetAttribute("MarkValue", decFL.ToString());
                 pZBInfo.AppendChild(subEle);
 
                 nXIndex++;
@@ -1418,15 +1417,15 @@ namespace ZBTools.BLL
             string fz = String.IsNullOrEmpty(this.GetBiaoShuValue("评分标准技术部分总分"))
                 ? "0"
                 : this.GetBiaoShuValue("评分标准技术部分总分");
-            XmlElement pZFMXEcomic = pDoc.CreateElement("", "ZFMX", "");
+            XmlElement pZFMXTech = pDoc.CreateElement("", "ZFMX", "");
             // Both ZFMX entries are written with Xh "1"; the two parts are told apart by ZfLx,
             // where 2 is the technical part and 1 the commercial part.
-            pZFMXEcomic.SetAttribute("Xh", "1");
-            pZFMXEcomic.SetAttribute("ZfName", "技术部分总分");
-            pZFMXEcomic.SetAttribute("ZfLx", "2");
-            pZFMXEcomic.SetAttribute("Fz", fz);
+            pZFMXTech.SetAttribute("Xh", "1");
+            pZFMXTech.SetAttribute("ZfName", "技术部分总分");
+            pZFMXTech.SetAttribute("ZfLx", "2");
+            pZFMXTech.SetAttribute("Fz", fz);
 
-            return pZFMXEcomic;
+            return pZFMXTech;
         }
 
         /// <summary>
@@ -2271,7 +2270,7 @@ namespace ZBTools.BLL
                 itemChildNode.SetAttribute("LastTime", System.DateTime.Now.ToString("yyyy年MM月dd日HH:mm:ss"));
 
                 // Prepended, so the summary lists the newest entry first.
-                XmlNode insertedNode = doc.DocumentElement.PrependChild(itemChildNode);
+                doc.DocumentElement.PrependChild(itemChildNode);
                 doc.Save(strXmlPath);
 
                 bReturn = true;
@@ -2299,13 +2298,13 @@ namespace ZBTools.BLL
                 XmlDataDocument doc = new XmlDataDocument();
                 doc.Load(strXmlPath);
                 XmlNode Node = doc.DocumentElement;
-                string strRedirectUrl = model.ProjectPath;
+                string strPrjPath = model.ProjectPath;
                 // Same two-step lookup as DeleteZBProjectSummary: first the raw path, then the
                 // path with backslashes doubled. Only the first matching ITEM is touched.
-                XmlNode selectNode = Node.SelectSingleNode("ITEM[@ProjectPath='" + strRedirectUrl + "']");
+                XmlNode selectNode = Node.SelectSingleNode("ITEM[@ProjectPath='" + strPrjPath + "']");
                 if (null == selectNode)
                 {
-                    selectNode = Node.SelectSingleNode("ITEM[@ProjectPath='" + strRedirectUrl.Replace("\\", "\\\\") + "']");
+                    selectNode = Node.SelectSingleNode("ITEM[@ProjectPath='" + strPrjPath.Replace("\\", "\\\\") + "']");
                 }
                 if (null != selectNode)
                 {
@@ -2363,7 +2362,7 @@ namespace ZBTools.BLL
                     // New entries go to the top like AddZBProjectSummary, but the path is stored
                     // without doubling the backslashes. Existing entries are updated in place and
                     // keep their position.
-                    XmlNode insertedNode = doc.DocumentElement.PrependChild(itemChildNode);
+                    doc.DocumentElement.PrependChild(itemChildNode);
                     doc.Save(strXmlPath);
                 }
             }
@@ -2713,7 +2712,7 @@ namespace ZBTools.BLL
             string strDir = model.TempDir;
             if (System.IO.Directory.Exists(strDir)) return;
 
-            System.IO.DirectoryInfo dirInfo = System.IO.Directory.CreateDirectory(strDir);
+            System.IO.Directory.CreateDirectory(strDir);
         }
 
          /// <summary>
@@ -3296,8 +3295,8 @@ namespace ZBTools.BLL
             bool bSelectOne = false;
 
 
-            // Only methods one to three count as a selection for the "none chosen" check below;
-            // method three has no parameters to check.
+            // Methods one to four all count as a selection for the "none chosen" check below;
+            // methods three and four have no parameters to check.
             strTMP = CommonBLL.GetValue(arrNameTotal, arrValueTotal, "评分标准评标基准价计算方法一");
             if (0 == strTMP.CompareTo("1"))
             {
