@@ -1031,7 +1031,6 @@ namespace ZBTools
 
                 Document doc = new Document(strSrcWord); //要转换到的Word文档
                 DocumentBuilder builder = new DocumentBuilder(doc);
-                int nRowIndex; //表格添入的行号 
                 foreach (string key in d.Keys)
                 {
                     try
@@ -1056,7 +1055,7 @@ namespace ZBTools
                             // The first matching table key rebuilds the table, and the loop then
                             // stops with a break. Placeholders not yet processed in this file are
                             // left unreplaced.
-                            nRowIndex = WordTableAddRows(builder, table, key, d[key], 0, 0);
+                            WordTableAddRows(builder, table, key, d[key], 0, 0);
                             //信誉资料表在同一的word中添加了新的表格
                             if (strSrcWord.IndexOf("信誉资料表") > 0 && key == "{获奖情况表}")
                             {
@@ -1093,7 +1092,6 @@ namespace ZBTools
                     }
                     catch (Exception exp)
                     {
-                        string strResult = exp.ToString();
                         MessageBox.Show(@"转换Word出错！" + exp.Message);
                     }
                 }
@@ -1136,12 +1134,12 @@ namespace ZBTools
             // for the first entry.
             XmlNodeList nodelist = root.SelectNodes("TotalRows/isSelect[text()='true']");
             if (nodelist == null) return nResult;
-            int irow = 0;
+            int nStartIndex = 0;
             if (afterTableIndex == 1)
             {
-                irow = 1;
+                nStartIndex = 1;
             }
-            for (int i = irow; i < nodelist.Count; i++)
+            for (int i = nStartIndex; i < nodelist.Count; i++)
             {
                 Aspose.Words.Tables.Table copyTableNode = (Aspose.Words.Tables.Table)doc.GetChild(NodeType.Table, afterTableIndex, true);
                 Aspose.Words.Tables.Table copyTableforInsert = (Aspose.Words.Tables.Table)copyTableNode.Clone(true);
@@ -1747,9 +1745,8 @@ namespace ZBTools
                         strResult = strResult + "（" + GetSingleNodeText(node1, "ZhengNO") + "）";
                     }
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
-                    string strResult1 = ex.Message;
                 }
             }
             return strResult;
